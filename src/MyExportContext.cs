@@ -32,6 +32,10 @@ namespace OctaneRenderPlugin
 
     public long m_NumElements;                                            // Count how many elements were processed.
 
+    public int m_NumElementsWithoutMaterial;                              // Elements whose geometry came with no material.
+
+    private bool m_ElementHasMaterial;                                    // Set once the current element reports a material.
+
     public int m_CurrentMaterialIndex = 0;                                // Index of current material.
 
     public ApiVector[] m_Vertices;                                        // Array containing vertices
@@ -260,6 +264,7 @@ namespace OctaneRenderPlugin
       {
         if (node.MaterialId != ElementId.InvalidElementId)
         {
+          m_ElementHasMaterial = true;
           m_CurrentMaterialIndex = _materials.AddMaterial(node.MaterialId);
           if (node.HasOverriddenAppearance)
           {
@@ -374,6 +379,7 @@ namespace OctaneRenderPlugin
     #region OnElementBegin
     public RenderNodeAction OnElementBegin(ElementId elementId)
     {
+      m_ElementHasMaterial = false;
       try
       {
         // Elements registered as proxies still get walked, but their geometry is skipped in
@@ -400,6 +406,8 @@ namespace OctaneRenderPlugin
     public void OnElementEnd(ElementId elementId)
     {
       m_NumElements++;                                // Count how many elements we have processed.
+      if (!m_IgnoreElement && !m_ElementHasMaterial)
+        m_NumElementsWithoutMaterial++;
       // Reset so that geometry outside any element is never skipped.
       m_IgnoreElement = false;
     }

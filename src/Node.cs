@@ -295,7 +295,7 @@ namespace OctaneRenderPlugin
 
         // recursive function that creates all the sub Node structures within the subgraph of a given Octane API node - used for the initial constructing of the material tree
 
-        public static Node CreateNodesFromOctaneApiNodes(IntPtr octaneApiNode, string pinName, Node parent)
+        public static Node CreateNodesFromOctaneApiNodes(IntPtr octaneApiNode, string pinName, Node parent = null)
         {
             Node node = new Node(octaneApiNode, pinName, parent);
             if (octaneApiNode != System.IntPtr.Zero)

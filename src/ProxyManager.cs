@@ -854,6 +854,7 @@ namespace OctaneRenderPlugin
                                 // file.
                                 m_Proxys[elementId].SetIsOrbx();
                                 m_Proxys[elementId].m_ScaleAllAxis = m_ClipboardProxy.m_ScaleAllAxis;
+                                m_Proxys[elementId].m_Scale = m_ClipboardProxy.m_Scale;
                                 m_Proxys[elementId].m_XScale = m_ClipboardProxy.m_XScale;
                                 m_Proxys[elementId].m_YScale = m_ClipboardProxy.m_YScale;
                                 m_Proxys[elementId].m_ZScale = m_ClipboardProxy.m_ZScale;
@@ -914,6 +915,7 @@ namespace OctaneRenderPlugin
                         m_Proxys[element.Id].m_ObjFilename = m_Proxys[currentElement.Id].m_ObjFilename;
                         m_Proxys[element.Id].SetIsOrbx();
                         m_Proxys[element.Id].m_ScaleAllAxis = m_Proxys[currentElement.Id].m_ScaleAllAxis;
+                        m_Proxys[element.Id].m_Scale = m_Proxys[currentElement.Id].m_Scale;
                         m_Proxys[element.Id].m_XScale = m_Proxys[currentElement.Id].m_XScale;
                         m_Proxys[element.Id].m_YScale = m_Proxys[currentElement.Id].m_YScale;
                         m_Proxys[element.Id].m_ZScale = m_Proxys[currentElement.Id].m_ZScale;

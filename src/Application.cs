@@ -1,0 +1,80 @@
+using System;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Events;
+
+namespace OctaneRenderPlugin
+{
+    /// <summary>
+    /// The add-in's entry point, named in OctaneRenderPlugin.addin: it adds the ribbon button that
+    /// runs Command and follows the host's events.
+    /// </summary>
+    public class Application : IExternalApplication
+    {
+        public static Application thisApp = null;
+
+        /// <summary>
+        /// The host hands no UIApplication to the add-in at start; the sender of its Idling event
+        /// is the one.
+        /// </summary>
+        public UIApplication m_UiApplication = null;
+
+        public Result OnStartup(UIControlledApplication application)
+        {
+            thisApp = this;
+            RibbonPanel panel = application.CreateRibbonPanel("Render");
+            PushButtonData buttonData = new PushButtonData("RenderSetup", "Render Setup", typeof(Command).Assembly.Location, typeof(Command).FullName);
+            buttonData.LargeImage = Properties.Resources.OctaneRenderLargeImage;
+            buttonData.Image = Properties.Resources.OctaneRenderSmallImage;
+            buttonData.ToolTip = "Opens the render setup window.";
+            panel.AddItem(buttonData);
+
+            application.Idling += OnIdling;
+            return Result.Succeeded;
+        }
+
+        public Result OnShutdown(UIControlledApplication application)
+        {
+            application.Idling -= OnIdling;
+            return Result.Succeeded;
+        }
+
+        void OnIdling(object sender, IdlingEventArgs e)
+        {
+            m_UiApplication = sender as UIApplication;
+        }
+
+        /// <summary>
+        /// Opens the render viewport and loads the active 3D view into the renderer.
+        /// </summary>
+        public void OpenViewport()
+        {
+            if (!UiManager.IsViewportOpen())
+            {
+                new ViewportForm().Show();
+            }
+            RenderManager.LoadScene();
+        }
+
+        /// <summary>
+        /// Drops the add-in's render targets, proxies and materials; the default render target
+        /// becomes current again.
+        /// </summary>
+        public void PurgeOctaneData()
+        {
+            Node oldRenderTargetNode = RenderManager.GetCurrentRenderTargetNode();
+            ViewManager.ClearAllViews();
+            ProxyManager.ClearAllProxies();
+            ProxyManager.ClearProxyClipbord();
+            MaterialManager.ClearAllMaterials();
+
+            Node renderTargetNode = ViewManager.GetDefaultSceneRenderTargetNode();
+            if (renderTargetNode.m_OctaneApiNode == IntPtr.Zero)
+                renderTargetNode.CreateOctaneApiNodesForAllPins();
+            RenderManager.SetCurrentRenderTarget(renderTargetNode);
+            RenderManager.DeleteOldRendertarget(oldRenderTargetNode);
+            ViewManager.RecreateTree();
+            if (UiManager.IsViewportOpen())
+                RenderManager.LoadScene();
+        }
+    }
+}
