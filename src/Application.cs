@@ -1,4 +1,5 @@
 using System;
+using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 
@@ -29,18 +30,53 @@ namespace OctaneRenderPlugin
             panel.AddItem(buttonData);
 
             application.Idling += OnIdling;
+            application.ControlledApplication.DocumentOpened += OnDocumentOpened;
+            application.ControlledApplication.DocumentSaving += OnDocumentSaving;
             return Result.Succeeded;
         }
 
         public Result OnShutdown(UIControlledApplication application)
         {
             application.Idling -= OnIdling;
+            application.ControlledApplication.DocumentOpened -= OnDocumentOpened;
+            application.ControlledApplication.DocumentSaving -= OnDocumentSaving;
             return Result.Succeeded;
         }
 
         void OnIdling(object sender, IdlingEventArgs e)
         {
             m_UiApplication = sender as UIApplication;
+        }
+
+        /// <summary>
+        /// The add-in's data stored in an opened document replaces what it holds. An event can come
+        /// before the first Idling, so the UIApplication is made from the document's application.
+        /// </summary>
+        void OnDocumentOpened(object sender, DocumentOpenedEventArgs e)
+        {
+            try
+            {
+                if (m_UiApplication == null)
+                    m_UiApplication = new UIApplication(e.Document.Application);
+                UiManager.LoadOctane();
+                HostManager.LoadOctaneData();
+            }
+            catch (Exception ex)
+            {
+                UiManager.DisplayException("OnDocumentOpened", ex);
+            }
+        }
+
+        void OnDocumentSaving(object sender, DocumentSavingEventArgs e)
+        {
+            try
+            {
+                HostManager.SaveOctaneData();
+            }
+            catch (Exception ex)
+            {
+                UiManager.DisplayException("OnDocumentSaving", ex);
+            }
         }
 
         /// <summary>
@@ -66,6 +102,7 @@ namespace OctaneRenderPlugin
             ProxyManager.ClearAllProxies();
             ProxyManager.ClearProxyClipbord();
             MaterialManager.ClearAllMaterials();
+            HostManager.DeleteOctaneData();
 
             Node renderTargetNode = ViewManager.GetDefaultSceneRenderTargetNode();
             if (renderTargetNode.m_OctaneApiNode == IntPtr.Zero)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
 
 namespace OctaneRenderPlugin
@@ -206,6 +207,155 @@ namespace OctaneRenderPlugin
         public static string GetFavouritesFolder()
         {
             return Environment.GetFolderPath(UiManager.GetConfiguration().GetConfigurationPath()) + favouritesFolder;
+        }
+
+        /// <summary>
+        /// Stores the add-in's data in the document inside one transaction: each material's tree on
+        /// its material, each 3D view's render target on its view, and the project-wide data (the default render target, the proxies
+        /// and their materials) on the Project Browser element.
+        /// </summary>
+        public static void SaveOctaneData()
+        {
+            Document document = GetCurrentDocument();
+            ElementIndex projectBrowser = GetProjectBrowserElement();
+            if (projectBrowser == null)
+                return;
+            Node.CreateSchemas();
+            Transaction transaction = new Transaction(document, "Save render settings");
+            transaction.Start();
+            try
+            {
+                MaterialManager.SaveMaterialsToSceneSaveData();
+                foreach (Element view in new FilteredElementCollector(document).OfClass(typeof(View3D)))
+                    SaveNodeTree(ViewManager.GetViewNode(new ElementIndex(view.Id)), view);
+                SaveNodeTree(ViewManager.m_DefaultRenderTargetNode, GetElement(projectBrowser.m_ViewIndex));
+                ProxyManager.SaveProxiesToSceneSaveData(projectBrowser);
+                transaction.Commit();
+            }
+            catch (Exception)
+            {
+                transaction.RollBack();
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Drops what the add-in holds and loads the document's stored data back; the active 3D
+        /// view's render target, or the default one, becomes current.
+        /// </summary>
+        public static void LoadOctaneData()
+        {
+            ViewManager.ClearAllViews();
+            ProxyManager.ClearAllProxies();
+            MaterialManager.ClearAllMaterials();
+            ElementIndex projectBrowser = GetProjectBrowserElement();
+            if (projectBrowser == null)
+                return;
+            Node.CreateSchemas();
+            MaterialManager.LoadMaterialsFromSceneSaveData();
+            foreach (Element view in new FilteredElementCollector(GetCurrentDocument()).OfClass(typeof(View3D)))
+            {
+                Node viewNode = LoadNodeTree(view);
+                if (viewNode != null)
+                    ViewManager.AppendViewNode(viewNode, new ElementIndex(view.Id));
+            }
+            Node defaultNode = LoadNodeTree(GetElement(projectBrowser.m_ViewIndex));
+            if (defaultNode != null)
+            {
+                defaultNode.m_PinName = "default rendertarget";
+                defaultNode.m_ElementIndex = projectBrowser;
+                ViewManager.m_DefaultRenderTargetNode = defaultNode;
+            }
+            ProxyManager.LoadProxiesFromSceneSaveData(projectBrowser);
+
+            HandleViewChangeEvent();
+            Node cameraNode = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
+            UiManager.SetCameraLocked(cameraNode != null && cameraNode.m_IsCameraLocked);
+        }
+
+        /// <summary>
+        /// Removes every entity the add-in stored in the document.
+        /// </summary>
+        public static void DeleteOctaneData()
+        {
+            Node.CreateSchemas();
+            ProxyManager.CreateSchemas();
+            Schema[] schemas = { Node.m_NodeDictionarySchemaV2, Node.m_NodeDictionarySchema, ProxyManager.m_ProxyDictionarySchema, ProxyManager.m_ProxyMaterialDictionarySchema };
+            Document document = GetCurrentDocument();
+            Transaction transaction = new Transaction(document, "Purge render settings");
+            transaction.Start();
+            foreach (Element element in new FilteredElementCollector(document))
+            {
+                foreach (Schema schema in schemas)
+                    element.DeleteEntity(schema);
+            }
+            transaction.Commit();
+        }
+
+        /// <summary>
+        /// A node tree is stored as one entity on its element: the tree's nodes in a map, and the
+        /// element's id. Without a tree, a stored one is removed.
+        /// </summary>
+        public static void SaveNodeTree(Node node, Element element)
+        {
+            if (node == null)
+            {
+                element.DeleteEntity(Node.m_NodeDictionarySchemaV2);
+                return;
+            }
+            node.AssignNodeReferences();
+            IDictionary<int, Entity> nodeItems = new Dictionary<int, Entity>();
+            node.CreateNodeSaveArray(nodeItems);
+            Entity entity = new Entity(Node.m_NodeDictionarySchemaV2);
+            entity.Set<IDictionary<int, Entity>>("OctaneNodes", nodeItems);
+            entity.Set("ElementId", element.Id);
+            entity.Set("ElementIdInt", element.Id.IntegerValue);
+            element.SetEntity(entity);
+        }
+
+        /// <summary>
+        /// Rebuilds a stored node tree, or gives null when the element holds none. A camera saved
+        /// with the "LOCKED_" prefix comes back locked, under its own pin name.
+        /// </summary>
+        public static Node LoadNodeTree(Element element)
+        {
+            Entity entity = element.GetEntity(Node.m_NodeDictionarySchemaV2);
+            if (!entity.IsValid())
+                entity = element.GetEntity(Node.m_NodeDictionarySchema);
+            if (!entity.IsValid())
+                return null;
+
+            Node rootNode = null;
+            string lockedPinName = null;
+            foreach (Entity nodeEntity in entity.Get<IDictionary<int, Entity>>("OctaneNodes").Values)
+            {
+                string pinName = nodeEntity.Get<string>("PinName");
+                if (pinName.StartsWith("LOCKED_"))
+                {
+                    lockedPinName = pinName.Substring("LOCKED_".Length);
+                    nodeEntity.Set("PinName", lockedPinName);
+                }
+                if (rootNode == null)
+                    rootNode = Node.CreateNodeFromNodeSaveArray(null, nodeEntity);
+                else
+                    Node.CreateNodeFromNodeSaveArray(rootNode, nodeEntity);
+            }
+            if (rootNode == null)
+                return null;
+
+            // The tree is rebuilt from the renderer nodes the load created, as the file loaders do.
+            string rootPinName = rootNode.m_PinName;
+            if (rootNode.m_OctaneApiNode != IntPtr.Zero)
+            {
+                IntPtr octaneApiNode = rootNode.m_OctaneApiNode;
+                rootNode.DeleteThisAndAllChildNodes();
+                rootNode = Node.CreateNodesFromOctaneApiNodes(octaneApiNode, rootPinName);
+                rootNode.m_PinName = rootPinName;
+            }
+            Node lockedNode = lockedPinName != null ? rootNode.GetChildNode(lockedPinName) : null;
+            if (lockedNode != null)
+                lockedNode.m_IsCameraLocked = true;
+            return rootNode;
         }
     }
 }

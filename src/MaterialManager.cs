@@ -47,6 +47,32 @@ namespace OctaneRenderPlugin
             }
         }
 
+        /// <summary>
+        /// Each material's tree is stored on its host material; a material without one loses a
+        /// stored tree.
+        /// </summary>
+        public static void SaveMaterialsToSceneSaveData()
+        {
+            foreach (Element material in new FilteredElementCollector(HostManager.GetCurrentDocument()).OfClass(typeof(Material)))
+            {
+                Node materialNode;
+                m_Materials.TryGetValue(material.Id, out materialNode);
+                HostManager.SaveNodeTree(materialNode, material);
+            }
+        }
+
+        public static void LoadMaterialsFromSceneSaveData()
+        {
+            foreach (Element material in new FilteredElementCollector(HostManager.GetCurrentDocument()).OfClass(typeof(Material)))
+            {
+                Node materialNode = HostManager.LoadNodeTree(material);
+                if (materialNode == null)
+                    continue;
+                materialNode.m_ElementIndex = new ElementIndex(material.Id);
+                m_Materials[material.Id] = materialNode;
+            }
+        }
+
         public static bool NodeIsAMaterial(Node node)
         {
             return m_Materials.ContainsValue(node);
@@ -176,10 +202,10 @@ namespace OctaneRenderPlugin
                 return;
 
             Float4 scale = new Float4(entry.width / uvUnitMillimetres, entry.height / uvUnitMillimetres, 1, 0);
-            string folder = Path.Combine(config.TexturemapPath, entry.texturemapFolder);
+            string folder = config.TexturemapPath + (config.TexturemapPath.EndsWith("\\") || config.TexturemapPath.EndsWith("/") ? "" : "\\") + entry.texturemapFolder + "\\";
             SetPinImage(apiNode, colorPin, OctaneNodeType.NODETYPE_TEXTURE_IMAGE, folder, entry.texturemapPath, scale);
             SetPinImage(apiNode, "bump", OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE, folder, entry.bumpmapPath, scale);
-            if (!string.IsNullOrEmpty(entry.reliefPath) && File.Exists(Path.Combine(folder, entry.reliefPath)))
+            if (!string.IsNullOrEmpty(entry.reliefPath) && File.Exists(folder + entry.reliefPath))
             {
                 IntPtr displacement = OctaneWrapper.CreateInternalNode(apiNode, "displacement", (int)OctaneNodeType.NODETYPE_DISPLACEMENT);
                 SetPinImage(displacement, "texture", OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE, folder, entry.reliefPath, scale);
@@ -188,10 +214,10 @@ namespace OctaneRenderPlugin
 
         static void SetPinImage(IntPtr apiNode, string pinName, OctaneNodeType type, string folder, string file, Float4 scale)
         {
-            if (string.IsNullOrEmpty(file) || !File.Exists(Path.Combine(folder, file)))
+            if (string.IsNullOrEmpty(file) || !File.Exists(folder + file))
                 return;
             IntPtr image = OctaneWrapper.CreateInternalNode(apiNode, pinName, (int)type);
-            OctaneWrapper.SetStringAttribute(image, "filename", Path.Combine(folder, file));
+            OctaneWrapper.SetStringAttribute(image, "filename", folder + file);
             SetPinValue(OctaneWrapper.GetPinNodeByName(image, "transform"), "scale", OctaneNodeType.NODETYPE_FLOAT, scale);
         }
 
@@ -249,6 +275,12 @@ namespace OctaneRenderPlugin
             ReplaceRootNode(oldNode, apiNode);
         }
 
+        // The add-in's paths use '\\'; the renderer library gets them with the system's separator.
+        static string NativePath(string path)
+        {
+            return path.Replace('\\', Path.DirectorySeparatorChar);
+        }
+
         static string GetDefaultFileName(Node node, string extension)
         {
             return GetFolder(Node.defaultsFolder) + "\\" + Node.CleanseFileName(node.m_PinName) + extension;
@@ -267,7 +299,8 @@ namespace OctaneRenderPlugin
             Node node = m_TreeView.SelectedNode.Tag as Node;
             node.PasteFromClipboard();
             node.SetChangedFlag();
-            Node.ClearNodeEditControls(m_NodeEditGroupBox);
+            if (node.m_Parent == null)
+                Node.ClearNodeEditControls(m_NodeEditGroupBox);
         }
 
         public static void MenuCommand_ReconvertMaterial()
@@ -302,7 +335,7 @@ namespace OctaneRenderPlugin
             if (Node.DefaultFileExists(node.m_PinName))
                 ReplaceRootNodeFromXmlFile(node, GetDefaultFileName(node, Node.defaultsFileExtension));
             else if (Node.DefaultOcsFileExists(node.m_PinName))
-                ReplaceRootNode(node, OctaneWrapper.LoadNodeFromFile(GetDefaultFileName(node, ".ocs")));
+                ReplaceRootNode(node, OctaneWrapper.LoadNodeFromFile(NativePath(GetDefaultFileName(node, ".ocs"))));
         }
 
         public static void MenuCommand_SaveAllMaterialsToDefault()
@@ -450,7 +483,7 @@ namespace OctaneRenderPlugin
             string textureFolder = UiManager.GetConfiguration().m_ConfigurationData.LiveDbTexturemapFolder;
             if (!Directory.Exists(textureFolder))
                 Directory.CreateDirectory(textureFolder);
-            ReplaceRootNode(node, OctaneWrapper.DownloadLiveDbMaterial(materialId, textureFolder), true);
+            ReplaceRootNode(node, OctaneWrapper.DownloadLiveDbMaterial(materialId, NativePath(textureFolder)), true);
         }
 
         class DbItem

@@ -1980,7 +1980,7 @@ namespace OctaneRenderPlugin
                 TreeNode newTreeNode = new TreeNode(oldNode.m_PinName);
                 newTreeNode.Tag = newNode;
 
-                treeView.Nodes.Remove(oldTreeNode);
+                oldTreeNode.Remove();
                 parentTreeNode.Nodes.Insert(newIndex, newTreeNode);
 
                 ReplaceNode(oldNode, newNode);
@@ -2864,9 +2864,9 @@ namespace OctaneRenderPlugin
                             }
                             else if(newNode.m_NodeValueString.Length > 0)
                             {
-                                // A filename with no backslash is taken as relative to the user's
-                                // Favourites folder under the configuration path.
-                                if(!newNode.m_NodeValueString.Contains(@"\"))
+                                // A filename with no backslash that is not rooted is taken as
+                                // relative to the user's Favourites folder under the configuration path.
+                                if(!newNode.m_NodeValueString.Contains(@"\") && !Path.IsPathRooted(newNode.m_NodeValueString))
                                 { // relative path construct
                                     newNode.m_NodeValueString = Environment.GetFolderPath(UiManager.GetConfiguration().GetConfigurationPath()) + @"\OctaneRender for Revit\Favourites\" + newNode.m_NodeValueString;
                                 }

@@ -106,17 +106,24 @@ namespace OctaneRenderPlugin
             ViewOrientation3D orientation = (HostManager.GetElement(activeView.m_ViewIndex) as View3D).GetOrientation();
             XYZ eye = orientation.EyePosition;
             XYZ target = eye + orientation.ForwardDirection;
-            SetCameraPin(cameraNode, "pos", eye);
-            SetCameraPin(cameraNode, "target", target);
-            SetCameraPin(cameraNode, "up", orientation.UpDirection.Multiply(1.0 / 304.8));
+            SetCameraPin(cameraNode, "pos", ConvertPoint(eye));
+            SetCameraPin(cameraNode, "target", ConvertPoint(target));
+            // The up direction is a unit vector: it takes the axis swap, but no rounding to whole
+            // millimetres, which would tilt it.
+            XYZ up = orientation.UpDirection;
+            SetCameraPin(cameraNode, "up", new ApiVector((float)up.X, (float)up.Z, (float)up.Y));
         }
 
-        static void SetCameraPin(Node cameraNode, string pinName, XYZ point)
+        static ApiVector ConvertPoint(XYZ point)
+        {
+            return HostManager.ConvertAxis(HostManager.ConvertFeetToMillimetres(point.X), HostManager.ConvertFeetToMillimetres(point.Y), HostManager.ConvertFeetToMillimetres(point.Z));
+        }
+
+        static void SetCameraPin(Node cameraNode, string pinName, ApiVector v)
         {
             Node pinNode = cameraNode.GetChildNode(pinName);
             if (pinNode == null)
                 return;
-            ApiVector v = HostManager.ConvertAxis(HostManager.ConvertFeetToMillimetres(point.X), HostManager.ConvertFeetToMillimetres(point.Y), HostManager.ConvertFeetToMillimetres(point.Z));
             pinNode.m_NodeValueFloat4 = new Float4(v.x, v.y, v.z, 0);
             pinNode.SetOctaneApiNodeValue();
             pinNode.SetTreeItemText();

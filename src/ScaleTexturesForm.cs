@@ -47,7 +47,7 @@ namespace OctaneRenderPlugin
             CancelButton = cancelButton;
         }
 
-        public void OkButton_Click(object sender, EventArgs e)
+        void OkButton_Click(object sender, EventArgs e)
         {
             try
             {

@@ -524,7 +524,7 @@ namespace OctaneRenderPlugin {
 					// manager told.
 					for (Node child = node.m_FirstChild; child != null; child = child.m_NextSibling)
 					{
-						child.m_TreeView.Nodes.Remove(child.m_TreeNode);
+						child.m_TreeNode.Remove();
 						child.m_TreeNode = null;
 					}
 					if (node.m_Parent.m_OctaneApiNode != IntPtr.Zero)
@@ -536,7 +536,7 @@ namespace OctaneRenderPlugin {
 					node.m_NullNode = true;
 					node.m_OctaneApiNodeType = OctaneNodeType.NODETYPE_UNKNOWN;
 					node.SetTreeItemText();
-					node.CreateNodeEditControls(groupBoxMaterials);
+					node.CreateNodeEditControls(tabControl1.SelectedIndex == 0 ? groupBoxSettings : groupBoxMaterials);
 				}
 				else
 				{
@@ -555,7 +555,7 @@ namespace OctaneRenderPlugin {
 						return;
 					}
 					Node newNode = Node.ChangeNodeType(node, typeIndex);
-					newNode.CreateNodeEditControls(groupBoxMaterials);
+					newNode.CreateNodeEditControls(tabControl1.SelectedIndex == 0 ? groupBoxSettings : groupBoxMaterials);
 				}
 			}
 			catch (Exception ex)

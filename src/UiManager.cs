@@ -106,9 +106,18 @@ namespace OctaneRenderPlugin
             return m_ViewportForm;
         }
 
+        /// <summary>
+        /// The animation buttons start disabled; they work while a viewport renders.
+        /// </summary>
         public static void SetViewportForm(ViewportForm viewportForm)
         {
             m_ViewportForm = viewportForm;
+            if (m_SetupForm != null)
+            {
+                m_SetupForm.animateSunStudyButton.Enabled = viewportForm != null;
+                m_SetupForm.animateWalkthroughButton.Enabled = viewportForm != null;
+                m_SetupForm.exportAnimationButton.Enabled = viewportForm != null;
+            }
         }
 
         public static bool IsViewportOpen()
@@ -128,6 +137,12 @@ namespace OctaneRenderPlugin
         public static void SetCameraLocked(bool locked)
         {
             m_CameraLocked = locked;
+            if (!locked)
+            {
+                // Unlocked, the camera goes back to following the host's view.
+                RenderManager.UpdateCameraMonitor();
+                RenderManager.UpdateChangeManager(false);
+            }
             Node renderTarget = RenderManager.GetCurrentRenderTargetNode();
             Node cameraNode = renderTarget != null ? renderTarget.GetChildNode("camera") : null;
             if (cameraNode != null)

@@ -58,7 +58,7 @@ namespace OctaneRenderPlugin
             Text = "Octane Viewport";
             panel1 = new Panel();
             panel1.Dock = DockStyle.Fill;
-            panel1.BackColor = Color.Black;
+            panel1.BackColor = Color.DimGray;
             panel1.Paint += new PaintEventHandler(panel1_Paint);
             panel1.SizeChanged += new EventHandler(panel1_SizeChanged);
 
@@ -211,7 +211,7 @@ namespace OctaneRenderPlugin
         }
 
         /// <summary>
-        /// The image is drawn centred, so with the padding it sits inside an even black border.
+        /// The image is drawn centred, so with the padding it sits inside an even grey border.
         /// </summary>
         private void panel1_Paint(object sender, PaintEventArgs e)
         {
@@ -316,12 +316,12 @@ namespace OctaneRenderPlugin
 
                 RenderStatistics stats = new RenderStatistics();
                 OctaneWrapper.GetRenderStatistics(ref stats);
-                string text = String.Format("{0} x {1}   Meshes: {2}   Triangles: {3}   Materials: {4}   Samples: {5}",
+                string text = String.Format("{0} x {1}  Meshes: {2}  Triangles: {3}  Materials: {4}  Samples: {5}",
                     width, height, stats.mMeshCount, stats.mTriangleCount, stats.mMaterialCount, stats.mSampleCount);
                 ConfigurationData config = UiManager.GetConfiguration().m_ConfigurationData;
                 if (config.DisplayDiagnostics)
                 {
-                    text += String.Format("   |   Loaded elements: {0}   Loaded triangles: {1}   Elements without material: {2}",
+                    text += String.Format("  |  Loaded: {0} elements, {1} triangles, {2} without material",
                         RenderManager.m_LoadedElements, RenderManager.m_LoadedTriangles, RenderManager.m_ElementsWithoutMaterial);
                 }
                 m_StatisticsLabel.Text = text;
