@@ -30,6 +30,7 @@ namespace OctaneRenderPlugin
             panel.AddItem(buttonData);
 
             application.Idling += OnIdling;
+            application.ViewActivated += OnViewActivated;
             application.ControlledApplication.DocumentOpened += OnDocumentOpened;
             application.ControlledApplication.DocumentSaving += OnDocumentSaving;
             return Result.Succeeded;
@@ -38,6 +39,7 @@ namespace OctaneRenderPlugin
         public Result OnShutdown(UIControlledApplication application)
         {
             application.Idling -= OnIdling;
+            application.ViewActivated -= OnViewActivated;
             application.ControlledApplication.DocumentOpened -= OnDocumentOpened;
             application.ControlledApplication.DocumentSaving -= OnDocumentSaving;
             return Result.Succeeded;
@@ -46,6 +48,27 @@ namespace OctaneRenderPlugin
         void OnIdling(object sender, IdlingEventArgs e)
         {
             m_UiApplication = sender as UIApplication;
+        }
+
+        /// <summary>
+        /// With RefreshOnViewChange, an open viewport follows the host's active view: the view's
+        /// render target becomes current and the scene is loaded again.
+        /// </summary>
+        void OnViewActivated(object sender, ViewActivatedEventArgs e)
+        {
+            try
+            {
+                if (!UiManager.IsViewportOpen() || !UiManager.Configuration.RefreshOnViewChange)
+                    return;
+                Node oldRenderTargetNode = RenderManager.GetCurrentRenderTargetNode();
+                HostManager.HandleViewChangeEvent();
+                if (RenderManager.GetCurrentRenderTargetNode() == oldRenderTargetNode)
+                    RenderManager.LoadScene();
+            }
+            catch (Exception ex)
+            {
+                UiManager.DisplayException("OnViewActivated", ex);
+            }
         }
 
         /// <summary>
