@@ -7,10 +7,10 @@ using Autodesk.Revit.DB;
 namespace OctaneRenderPlugin
 {
     /// <summary>
-    /// The proxy dialog for the selected element (ProxyManager.m_CurrentSelectedElementIndex): makes
-    /// it a geometry proxy or not, and sets the mesh file, scale, rotation and the file's unit.
-    /// The settings can be saved as the default of the element's family, which
-    /// ProxyManager.ApplyAllDefaultProxies gives to every instance of that family.
+    /// The proxy dialog of the selected element (ProxyManager.m_CurrentSelectedElementIndex): makes
+    /// it a geometry proxy or not, with its mesh file, scale, rotation and the file's unit. These
+    /// can be saved as its family's default, which ProxyManager.ApplyAllDefaultProxies gives to
+    /// every instance of the family.
     /// </summary>
     public class ProxyForm : System.Windows.Forms.Form
     {
@@ -256,7 +256,7 @@ namespace OctaneRenderPlugin
         }
 
         /// <summary>
-        /// Runs for every family instance on every selection change, so it only looks for the file.
+        /// Runs for every family instance on each selection change, so it only looks for the file.
         /// </summary>
         public static bool FamilyHasProxyDefault(ElementId elementId)
         {

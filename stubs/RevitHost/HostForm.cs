@@ -32,6 +32,8 @@ namespace RevitHost
             try { doc = ObjModel.Load(model, app); }
             catch (Exception e) { Console.Error.WriteLine("Cannot load model " + model + ": " + e.Message); return 1; }
             System.Windows.Forms.Application.EnableVisualStyles();
+            // an exception that escapes an add-in's window is reported; the host keeps running
+            System.Windows.Forms.Application.ThreadException += (s, e) => MessageBox.Show(e.Exception.Message, "Add-in error");
             System.Windows.Forms.Application.Run(new HostForm(app, doc, addin));
             return 0;
         }

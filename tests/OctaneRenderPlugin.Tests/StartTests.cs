@@ -1,0 +1,308 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Xunit;
+using Point = System.Drawing.Point;
+using View = Autodesk.Revit.DB.View;
+
+namespace OctaneRenderPlugin.Tests
+{
+    /// <summary>
+    /// The sample model, with the add-in's configuration in a temporary folder. Every test class
+    /// that touches the add-in's statics joins this collection, which runs alone.
+    /// </summary>
+    public class AddInFixture : IDisposable
+    {
+        public readonly string m_Home = Path.Combine(Path.GetTempPath(), "addin-" + Guid.NewGuid().ToString("N"));
+        public readonly Document m_Document;
+        public readonly View3D m_View, m_SecondView;
+
+        public AddInFixture()
+        {
+            // The configuration may be loaded already: its folder must exist.
+            Directory.CreateDirectory(Path.Combine(m_Home, "OctaneRender for Revit"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_Home);
+            m_Document = RevitHost.ObjModel.Load(Path.Combine(Path.GetDirectoryName(typeof(AddInFixture).Assembly.Location), "sample", "sample.obj"));
+            m_View = (View3D)m_Document.ActiveView;
+            m_SecondView = RevitHost.ObjModel.AddView3D(m_Document, "{3D} 2", new XYZ(1, -1, 0.5));
+        }
+
+        public void Dispose() { Directory.Delete(m_Home, true); }
+    }
+
+    [CollectionDefinition("AddIn", DisableParallelization = true)]
+    public class AddInCollection : ICollectionFixture<AddInFixture> { }
+
+    [Collection("AddIn")]
+    public class StartTests : IDisposable
+    {
+        private readonly AddInFixture m_Fixture;
+
+        public StartTests(AddInFixture fixture)
+        {
+            m_Fixture = fixture;
+            UIControlledApplication ui = new UIControlledApplication(new UIApplication(fixture.m_Document.Application));
+            new Application().OnStartup(ui);
+            ui.RaiseIdling();
+            fixture.m_Document.ActiveView = fixture.m_View;
+            ViewManager.ClearAllViews();
+            HostManager.HandleViewChangeEvent();
+        }
+
+        public void Dispose()
+        {
+            UiManager.CloseSetupWindow();
+            UiManager.SetCameraLocked(false);
+        }
+
+        private static SetupForm OpenSetupWindow()
+        {
+            string message = "";
+            Assert.Equal(Result.Succeeded, new Command().Execute(new ExternalCommandData(), ref message, new ElementSet()));
+            return UiManager.GetSetupForm();
+        }
+
+        private static Control SettingsBox(SetupForm form) { return form.Controls.Find("groupBoxSettings", true)[0]; }
+
+        private static Float4 PinValue(Node node, string pinName)
+        {
+            Float4 value = new Float4();
+            OctaneWrapper.GetFloat4Param(OctaneWrapper.GetPinNodeByName(node.m_OctaneApiNode, pinName), 0, ref value);
+            return value;
+        }
+
+        [Fact]
+        public void CommandOpensOneSetupWindowAtItsSavedPlaceWithTheTreeAndTheDevices()
+        {
+            UiManager.Configuration.SetupX = 150;
+            UiManager.Configuration.SetupY = 60;
+            SetupForm form = OpenSetupWindow();
+
+            Assert.Same(form, OpenSetupWindow());
+            Assert.Equal(new Point(150, 60), form.Location);
+            Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), form.settingsTreeView.Nodes[0].Tag);
+            Assert.True(form.AccountActivated);
+            Assert.StartsWith(OctaneWrapper.GetDeviceName(0), form.m_CudaDeviceLabels[0].Text);
+        }
+
+        [Fact]
+        public void ClosingSavesThePlaceTheShutterSpeedAndTheResolutionLock()
+        {
+            SetupForm form = OpenSetupWindow();
+            form.Location = new Point(210, 120);
+            form.shutterSpeedTextBox.Text = "25";
+            bool locked = !UiManager.IsResolutionLocked();
+            form.resolutionLockCheckBox.Checked = locked;
+            form.Close();
+
+            Assert.False(UiManager.IsSetupWindowOpen());
+            Assert.Equal(25, HostManager.m_ShutterSpeed);
+            ConfigurationData saved = new Configuration().m_ConfigurationData;
+            Assert.Equal(new object[] { 210, 120, locked }, new object[] { saved.SetupX, saved.SetupY, saved.ResolutionLocked });
+        }
+
+        [Fact]
+        public void TheTimerFollowsTheHostSelection()
+        {
+            SetupForm form = OpenSetupWindow();
+            Element table = new FilteredElementCollector(m_Fixture.m_Document).OfClass(typeof(FamilyInstance)).First(e => e.Name == "Table");
+            new UIDocument(m_Fixture.m_Document).Selection.SetElementIds(new[] { table.Id });
+            form.SetupFormTimerTickEvent(null, EventArgs.Empty);
+
+            Assert.Contains("Walnut", form.selectionMaterialsComboBox.Items.Cast<object>().Select(item => item.ToString()));
+            Assert.Equal("Not a proxy", form.proxyButton.Text);
+        }
+
+        [Fact]
+        public void SettingsOkSavesAnEditedCopyOfTheConfiguration()
+        {
+            int refreshRate = UiManager.Configuration.RefreshRate;
+            using (ConfigurationForm form = new ConfigurationForm())
+            {
+                form.Show();
+                ((ConfigurationData)form.Controls.OfType<PropertyGrid>().First().SelectedObject).RefreshRate = refreshRate + 1;
+                Assert.Equal(refreshRate, UiManager.Configuration.RefreshRate);
+                form.Controls.OfType<FlowLayoutPanel>().First().Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            }
+            Assert.Equal(refreshRate + 1, new Configuration().m_ConfigurationData.RefreshRate);
+        }
+
+        [Fact]
+        public void AFloatTypedIntoTheEditBoxReachesTheRendererAndTheTree()
+        {
+            SetupForm form = OpenSetupWindow();
+            Node camera = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
+            form.settingsTreeView.SelectedNode = camera.GetChildNode("fstop").m_TreeNode;
+            SettingsBox(form).Controls.OfType<TextBox>().First().Text = "5.6";
+
+            Assert.Equal(5.6, PinValue(camera, "fstop").x, 4);
+            Assert.Equal("F-stop : 5.6", camera.GetChildNode("fstop").m_TreeNode.Text);
+        }
+
+        [Fact]
+        public void ANewNodeTypeAndDisconnectRewireTheRendererAndLeaveOneTreeItem()
+        {
+            SetupForm form = OpenSetupWindow();
+            Node environment = RenderManager.GetCurrentRenderTargetNode().GetChildNode("environment");
+            ChooseNodeType(form, environment.GetChildNode("texture"), "Checks Texture");
+            Node texture = environment.GetChildNode("texture");
+
+            Assert.Equal(texture.m_OctaneApiNode, OctaneWrapper.GetPinNodeByName(environment.m_OctaneApiNode, "texture"));
+            Assert.Single(environment.m_TreeNode.Nodes.Cast<TreeNode>(), item => ((Node)item.Tag).m_PinName == "texture");
+            Assert.NotEmpty(texture.m_TreeNode.Nodes);
+
+            ChooseNodeType(form, texture, Node.DELETE_NODE_STRING);
+            Assert.Equal(IntPtr.Zero, OctaneWrapper.GetPinNodeByName(environment.m_OctaneApiNode, "texture"));
+            Assert.Empty(texture.m_TreeNode.Nodes);
+            Assert.Equal(Node.NOT_CONNECTED_STRING, SettingsBox(form).Controls.OfType<ComboBox>().First().SelectedItem);
+        }
+
+        private static void ChooseNodeType(SetupForm form, Node node, string type)
+        {
+            form.settingsTreeView.SelectedNode = node.m_TreeNode;
+            SettingsBox(form).Controls.OfType<ComboBox>().First().SelectedItem = type;
+        }
+
+        [Fact]
+        public void SaveToViewGivesTheViewItsOwnRenderTargetAndDeleteGoesBackToTheDefault()
+        {
+            SetupForm form = OpenSetupWindow();
+            Node defaultNode = RenderManager.GetCurrentRenderTargetNode();
+            ElementIndex view = HostManager.GetActive3dView();
+            ViewManager.MenuCommand_SaveToView();
+
+            Node viewNode = ViewManager.GetViewNode(view);
+            Assert.Same(viewNode, RenderManager.GetCurrentRenderTargetNode());
+            Assert.Same(viewNode, form.settingsTreeView.Nodes[0].Tag);
+            Assert.NotEqual(defaultNode.m_OctaneApiNode, viewNode.m_OctaneApiNode);
+
+            ViewManager.MenuCommand_DeleteFromView();
+            Assert.Null(ViewManager.GetViewNode(view));
+            Assert.Same(defaultNode, RenderManager.GetCurrentRenderTargetNode());
+            Assert.NotEqual(IntPtr.Zero, defaultNode.m_OctaneApiNode);
+        }
+
+        [Fact]
+        public void ReopeningTheWindowShowsTheActiveViewsRenderTarget()
+        {
+            OpenSetupWindow();
+            ViewManager.MenuCommand_SaveToView();
+            Node viewNode = RenderManager.GetCurrentRenderTargetNode();
+            UiManager.CloseSetupWindow();
+
+            m_Fixture.m_Document.ActiveView = m_Fixture.m_SecondView;
+            Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), OpenSetupWindow().settingsTreeView.Nodes[0].Tag);
+            UiManager.CloseSetupWindow();
+            m_Fixture.m_Document.ActiveView = m_Fixture.m_View;
+            Assert.Same(viewNode, OpenSetupWindow().settingsTreeView.Nodes[0].Tag);
+        }
+
+        [Fact]
+        public void LoadFromDefaultBringsBackTheSavedDefault()
+        {
+            OpenSetupWindow();
+            Node fstop = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera").GetChildNode("fstop");
+            fstop.m_NodeValueFloat4.x = 5.6f;
+            fstop.SetOctaneApiNodeValue();
+            ViewManager.MenuCommand_SaveToDefault();
+            try
+            {
+                fstop.m_NodeValueFloat4.x = 8;
+                fstop.SetOctaneApiNodeValue();
+                ViewManager.MenuCommand_LoadFromDefault();
+
+                Node loaded = RenderManager.GetCurrentRenderTargetNode();
+                Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), loaded);
+                Assert.Equal(5.6, PinValue(loaded.GetChildNode("camera"), "fstop").x, 4);
+            }
+            finally
+            {
+                Directory.Delete(Path.Combine(m_Fixture.m_Home, "OctaneRender for Revit", "Defaults"), true);
+            }
+        }
+
+        [Fact]
+        public void PurgeDropsTheViewsRenderTargetsAndShowsTheDefault()
+        {
+            SetupForm form = OpenSetupWindow();
+            ViewManager.MenuCommand_SaveToView();
+            Node viewNode = RenderManager.GetCurrentRenderTargetNode();
+            Application.thisApp.PurgeOctaneData();
+
+            Assert.Null(ViewManager.GetViewNode(HostManager.GetActive3dView()));
+            Assert.Equal(IntPtr.Zero, viewNode.m_OctaneApiNode);
+            Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), RenderManager.GetCurrentRenderTargetNode());
+            Assert.Same(RenderManager.GetCurrentRenderTargetNode(), form.settingsTreeView.Nodes[0].Tag);
+        }
+
+        [Fact]
+        public void CudaApplySendsTheTicksToTheDeviceAndResetTicksItAgain()
+        {
+            SetupForm form = OpenSetupWindow();
+            form.m_CudaCheckBoxes[0].Checked = false;
+            RenderManager.MenuCommand_ApplyCudaDevices();
+            Assert.False(OctaneWrapper.GetDeviceRenderActivity(0));
+
+            RenderManager.MenuCommand_ResetCudaDevices();
+            Assert.True(form.m_CudaCheckBoxes[0].Checked);
+        }
+
+        [Fact]
+        public void HostLengthsAreWholeMillimetresAndTheHostsZIsTheRenderersY()
+        {
+            Assert.Equal(305, HostManager.ConvertFeetToMillimetres(1));
+            Assert.Equal(-152, HostManager.ConvertFeetToMillimetres(-0.5));
+            ApiVector v = HostManager.ConvertAxis(1, 2, 3);
+            Assert.Equal(new[] { 1f, 3f, 2f }, new[] { v.x, v.y, v.z });
+        }
+
+        [Fact]
+        public void HostLookupsAnswerNullWhereThereIsNothing()
+        {
+            Assert.Null(HostManager.GetElement(HostManager.NullElementId()));
+            Assert.Null(HostManager.GetElement(new ElementId(999999)));
+            View browser = (View)HostManager.GetElement(HostManager.GetProjectBrowserElement().m_ViewIndex);
+            Assert.Equal(ViewType.ProjectBrowser, browser.ViewType);
+            m_Fixture.m_Document.ActiveView = browser;
+            Assert.Null(HostManager.GetActive3dView());
+        }
+
+        [Fact]
+        public void AnOldRenderTargetIsFreedOnlyWhenItIsNeitherCurrentNorAView()
+        {
+            Node current = RenderManager.GetCurrentRenderTargetNode();
+            RenderManager.DeleteOldRendertarget(current);
+            Assert.NotEqual(IntPtr.Zero, current.m_OctaneApiNode);
+
+            Node viewNode = Node.CreateNodesFromOctaneApiNodes(OctaneWrapper.CreateNode(OctaneNodeType.NT_RENDER_TARGET), "{3D}");
+            ViewManager.AppendViewNode(viewNode, HostManager.GetActive3dView());
+            RenderManager.DeleteOldRendertarget(viewNode);
+            Assert.NotEqual(IntPtr.Zero, viewNode.m_OctaneApiNode);
+
+            ViewManager.DeleteViewNode(HostManager.GetActive3dView());
+            RenderManager.DeleteOldRendertarget(viewNode);
+            Assert.Equal(IntPtr.Zero, viewNode.m_OctaneApiNode);
+        }
+
+        [Fact]
+        public void TheCameraFollowsTheHostViewUnlessItIsLocked()
+        {
+            Node camera = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
+            ViewOrientation3D orientation = m_Fixture.m_View.GetOrientation();
+            RenderManager.UpdateCameraMonitor();
+
+            float height = HostManager.ConvertFeetToMillimetres(orientation.EyePosition.Z);
+            Assert.Equal(height, PinValue(camera, "pos").y);
+            Assert.Equal(orientation.UpDirection.Z, PinValue(camera, "up").y, 4);
+            Assert.Equal(orientation.UpDirection.Y, PinValue(camera, "up").z, 4);
+
+            UiManager.SetCameraLocked(true);
+            m_Fixture.m_Document.ActiveView = m_Fixture.m_SecondView;
+            RenderManager.UpdateCameraMonitor();
+            Assert.Equal(height, PinValue(camera, "pos").y);
+        }
+    }
+}
