@@ -95,6 +95,27 @@ namespace OctaneRenderPlugin.Tests
         }
 
         [Fact]
+        public void CancelDuringALoadStopsItAndTheNextLoadRunsWhole()
+        {
+            SetupForm setupForm = UiManager.GetSetupForm();
+            Control status = setupForm.Controls.Find("statusLabel", true)[0];
+            Button cancel = (Button)setupForm.Controls.Find("cancelButton", true)[0];
+            EventHandler clickCancel = (s, e) => { if (cancel.Visible) cancel.PerformClick(); };
+            IntPtr renderTarget = RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode;
+            OctaneWrapper.SetPinNodeByPinName(renderTarget, "mesh", IntPtr.Zero);
+
+            status.TextChanged += clickCancel;
+            setupForm.SettingsOpenViewportButton.PerformClick();
+            status.TextChanged -= clickCancel;
+            Assert.Equal(IntPtr.Zero, OctaneWrapper.GetPinNodeByName(renderTarget, "mesh"));
+            Assert.True(setupForm.SettingsOpenViewportButton.Visible);
+            Assert.False(cancel.Visible);
+
+            setupForm.SettingsOpenViewportButton.PerformClick();
+            Assert.Equal(264, RenderManager.m_LoadedTriangles);
+        }
+
+        [Fact]
         public void UnlockedResolutionFollowsThePanelAndLockedItStays()
         {
             UiManager.GetSetupForm().resolutionLockCheckBox.Checked = false;
