@@ -380,17 +380,5 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll)]
         public static extern void OpenOctaneNetworkPreferences();
-
-        [DllImport(Dll, EntryPoint = "GetLogStr")]
-        private static extern IntPtr GetLogStrPtr();
-        public static string GetLogStr() { return Marshal.PtrToStringAnsi(GetLogStrPtr()); }
-
-        [DllImport(Dll, EntryPoint = "GetGraphStr")]
-        private static extern IntPtr GetGraphStrPtr();
-        public static string GetGraphStr() { return Marshal.PtrToStringAnsi(GetGraphStrPtr()); }
-
-        [DllImport(Dll, EntryPoint = "GetNetworkSettingsStr")]
-        private static extern IntPtr GetNetworkSettingsStrPtr();
-        public static string GetNetworkSettingsStr() { return Marshal.PtrToStringAnsi(GetNetworkSettingsStrPtr()); }
     }
 }
