@@ -275,12 +275,6 @@ namespace OctaneRenderPlugin
             ReplaceRootNode(oldNode, apiNode);
         }
 
-        // The add-in's paths use '\\'; the renderer library gets them with the system's separator.
-        static string NativePath(string path)
-        {
-            return path.Replace('\\', Path.DirectorySeparatorChar);
-        }
-
         static string GetDefaultFileName(Node node, string extension)
         {
             return GetFolder(Node.defaultsFolder) + "\\" + Node.CleanseFileName(node.m_PinName) + extension;
@@ -335,7 +329,7 @@ namespace OctaneRenderPlugin
             if (Node.DefaultFileExists(node.m_PinName))
                 ReplaceRootNodeFromXmlFile(node, GetDefaultFileName(node, Node.defaultsFileExtension));
             else if (Node.DefaultOcsFileExists(node.m_PinName))
-                ReplaceRootNode(node, OctaneWrapper.LoadNodeFromFile(NativePath(GetDefaultFileName(node, ".ocs"))));
+                ReplaceRootNode(node, OctaneWrapper.LoadNodeFromFile(GetDefaultFileName(node, ".ocs")));
         }
 
         public static void MenuCommand_SaveAllMaterialsToDefault()
@@ -483,7 +477,7 @@ namespace OctaneRenderPlugin
             string textureFolder = UiManager.GetConfiguration().m_ConfigurationData.LiveDbTexturemapFolder;
             if (!Directory.Exists(textureFolder))
                 Directory.CreateDirectory(textureFolder);
-            ReplaceRootNode(node, OctaneWrapper.DownloadLiveDbMaterial(materialId, NativePath(textureFolder)), true);
+            ReplaceRootNode(node, OctaneWrapper.DownloadLiveDbMaterial(materialId, textureFolder), true);
         }
 
         class DbItem

@@ -175,16 +175,27 @@ static bool readFile(const std::string& f, std::string& out) {
     return true;
 }
 
-API void* LoadNodeFromFile(const char* file) {
+// The add-in hands over paths in the host's Windows form; here they take forward slashes.
+static std::string hostPath(const char* path) {
+    std::string p = path ? path : "";
+    for (char& c : p) if (c == '\\') c = '/';
+    return p;
+}
+
+API void* LoadNodeFromFile(const char* path) {
     LK;
+    std::string fileName = hostPath(path);
+    const char* file = path ? fileName.c_str() : nullptr;
     std::string text;
     if (!file || !readFile(file, text)) { logLine(std::string("Cannot read node file ") + (file ? file : "")); return nullptr; }
     Node* n = textToGraph(text);
     logLine(std::string(n ? "Loaded node graph from " : "Failed to load node graph from ") + file);
     return H(n);
 }
-API bool SaveNodeToFile(void* node, const char* file) {
+API bool SaveNodeToFile(void* node, const char* path) {
     LK;
+    std::string fileName = hostPath(path);
+    const char* file = path ? fileName.c_str() : nullptr;
     Node* n = N(node);
     if (!n || !file) return false;
     std::ofstream out(file, std::ios::binary);
@@ -273,7 +284,7 @@ API void* DownloadLiveDbMaterial(int materialId, const char* textureFolder) {
     Node* root = readFile(mats[ix].string(), text) ? textToGraph(text, &all) : nullptr;
     if (!root) return nullptr;
     std::error_code ec;
-    fs::path dest = textureFolder && *textureFolder ? fs::path(textureFolder) : fs::temp_directory_path();
+    fs::path dest = textureFolder && *textureFolder ? fs::path(hostPath(textureFolder)) : fs::temp_directory_path();
     fs::create_directories(dest, ec);
     for (Node* n : all) {
         if (n->type != T_IMAGE && n->type != T_ALPHAIMAGE && n->type != T_FLOATIMAGE) continue;
@@ -294,7 +305,7 @@ static double unitToMetres(int unit) {
 }
 API void* LoadObjMesh(const char* objFile, int scaleUnit) {
     LK;
-    std::ifstream in(objFile ? objFile : "");
+    std::ifstream in(hostPath(objFile));
     if (!in) { logLine(std::string("Cannot read OBJ file ") + (objFile ? objFile : "")); return nullptr; }
     double sc = unitToMetres(scaleUnit);
     std::vector<float> v, uv, nr;
