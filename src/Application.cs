@@ -81,8 +81,8 @@ namespace OctaneRenderPlugin
             {
                 if (m_UiApplication == null)
                     m_UiApplication = new UIApplication(e.Document.Application);
+                HostManager.m_LoadedDocument = null;
                 UiManager.LoadOctane();
-                HostManager.LoadOctaneData();
             }
             catch (Exception ex)
             {

@@ -21,6 +21,11 @@ namespace OctaneRenderPlugin
         public static bool m_AnimationCancelled = false;
 
         /// <summary>
+        /// The document whose stored data the add-in holds.
+        /// </summary>
+        public static Document m_LoadedDocument = null;
+
+        /// <summary>
         /// A combo box item: the text shown and the element it stands for.
         /// </summary>
         public class UserData
@@ -245,6 +250,7 @@ namespace OctaneRenderPlugin
         /// </summary>
         public static void LoadOctaneData()
         {
+            m_LoadedDocument = GetCurrentDocument();
             ViewManager.ClearAllViews();
             ProxyManager.ClearAllProxies();
             MaterialManager.ClearAllMaterials();

@@ -35,18 +35,22 @@ namespace OctaneRenderPlugin
         }
 
         /// <summary>
-        /// Starts the renderer on the first run of the command; later runs find it started.
+        /// Starts the renderer on the first run of the command; later runs find it started. When
+        /// the add-in starts on a document that was open already, its stored data is loaded.
         /// </summary>
         public static void LoadOctane()
         {
-            if (m_OctaneLoaded)
-                return;
-            if (!OctaneWrapper.StartOctane())
+            if (!m_OctaneLoaded)
             {
-                throw new Exception("The renderer could not be started.");
+                if (!OctaneWrapper.StartOctane())
+                {
+                    throw new Exception("The renderer could not be started.");
+                }
+                Node.LoadComboBoxOptions();
+                m_OctaneLoaded = true;
             }
-            Node.LoadComboBoxOptions();
-            m_OctaneLoaded = true;
+            if (HostManager.GetCurrentDocument() != HostManager.m_LoadedDocument)
+                HostManager.LoadOctaneData();
         }
 
         /// <summary>

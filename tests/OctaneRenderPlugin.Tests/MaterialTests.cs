@@ -1,89 +1,34 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 using Xunit;
 using static OctaneRenderPlugin.OctaneNodeType;
-using WinApp = System.Windows.Forms.Application;
+using static OctaneRenderPlugin.Tests.AddIn;
 
 namespace OctaneRenderPlugin.Tests
 {
-    // The Materials tab on the sample room, viewport open; dialogs answered from a queue, others recorded.
-    [Collection("Configuration")]
+    // The Materials tab on the sample room, viewport open.
+    [Collection(AddIn.Collection)]
     public class MaterialTests : IDisposable
     {
-        readonly string m_Home, m_OldHome;
-        readonly Document m_Doc;
+        readonly AddIn m_AddIn = new AddIn();
         readonly SetupForm m_Setup;
-        readonly ConfigurationData m_OldConfig, m_Config = new ConfigurationData();
-        readonly Queue<Action<Form>> m_Answers = new Queue<Action<Form>>();
-        readonly List<string> m_Unexpected = new List<string>();
-        Form m_Answered;
 
         public MaterialTests()
         {
-            m_OldHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            m_Home = Path.Combine(Path.GetTempPath(), "mattest-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(m_Home, "tex", "3"));
-            File.WriteAllText(Path.Combine(m_Home, "tex", "3", "Woods & Plastics.Finish Carpentry.Wood.Walnut.png"), "");
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_Home);
-            new Configuration();
-            Environment.SetEnvironmentVariable("OCTANE_LOCALDB_FOLDER", Path.Combine(m_Home, "localdb"));
-
-            var app = new Autodesk.Revit.ApplicationServices.Application();
-            m_Doc = RevitHost.ObjModel.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample", "sample.obj"), app);
-            var host = new UIControlledApplication(new UIApplication(app));
-            new Application().OnStartup(host);
-            host.ControlledApplication.RaiseDocumentOpened(m_Doc);
-            host.RaiseIdling();
-            MaterialManager.ClearAllMaterials();    // ids repeat from one document to the next
-            m_OldConfig = UiManager.GetConfiguration().m_ConfigurationData;
-            UiManager.GetConfiguration().m_ConfigurationData = m_Config;
-            m_Config.TexturemapPath = Path.Combine(m_Home, "tex") + "/";
-            m_Config.LiveDbTexturemapFolder = Path.Combine(m_Home, "live");
-            WinApp.Idle += Answer;
-            string message = null;
-            new Command().Execute(null, ref message, null);
-            m_Setup = UiManager.GetSetupForm();
+            Directory.CreateDirectory(Path.Combine(m_AddIn.Home, "tex", "3"));
+            m_AddIn.WriteFile(Path.Combine("tex", "3", "Woods & Plastics.Finish Carpentry.Wood.Walnut.png"), "");
+            m_AddIn.Config.TexturemapPath = Path.Combine(m_AddIn.Home, "tex") + "/";
+            m_AddIn.Config.LiveDbTexturemapFolder = Path.Combine(m_AddIn.Home, "live");
+            m_Setup = m_AddIn.OpenSetup();
             m_Setup.SelectMaterialTab();
             m_Setup.SetupFormTimerTickEvent(null, EventArgs.Empty);
-            m_Setup.SettingsOpenViewportButton.PerformClick();
+            OpenViewport();
         }
 
-        public void Dispose()
-        {
-            UiManager.GetViewportForm()?.Close();
-            m_Setup.Close();
-            WinApp.Idle -= Answer;
-            UiManager.GetConfiguration().m_ConfigurationData = m_OldConfig;
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_OldHome);
-            Environment.SetEnvironmentVariable("OCTANE_LOCALDB_FOLDER", null);
-            Directory.Delete(m_Home, true);
-        }
-
-        void Answer(object sender, EventArgs e)
-        {
-            Form top = WinApp.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-            if (top == null || top == m_Answered) return;
-            m_Answered = top;
-            if (m_Answers.Count > 0) m_Answers.Dequeue()(top);
-            else { m_Unexpected.Add(top.Text); top.Close(); }
-        }
-
-        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
-
-        // Mono's file dialog: the name typed into its combo box, then Save or Open
-        void AnswerFileDialog(string file)
-        {
-            m_Answers.Enqueue(f =>
-            {
-                All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-                All(f).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
-            });
-        }
+        public void Dispose() { m_AddIn.Dispose(); }
 
         // the material chosen in the Scene Materials combo, as the tree shows it
         Node Show(string name)
@@ -98,20 +43,12 @@ namespace OctaneRenderPlugin.Tests
             return (Node)m_Setup.materialTreeView.Nodes[0].Tag;
         }
 
-        static IntPtr MeshPin(string name)
-        {
-            IntPtr group = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode, "mesh");
-            return OctaneWrapper.GetPinNodeByName(OctaneWrapper.GetPinNode(group, 0), name);
-        }
-
-        static Node Child(Node node, params string[] pins) => pins.Aggregate(node, (n, p) => n.GetChildNode(p));
-
         void AssertShownAndWired(string name, OctaneNodeType type)
         {
             Node root = Root();
-            Assert.Equal(new object[] { name, type, root.m_OctaneApiNode }, new object[] { root.m_PinName, root.m_OctaneApiNodeType, MeshPin(name) });
+            Assert.Equal(new object[] { name, type, root.m_OctaneApiNode }, new object[] { root.m_PinName, root.m_OctaneApiNodeType, MeshPin(0, name) });
             Assert.True(MaterialManager.NodeIsAMaterial(root));
-            Assert.Empty(m_Unexpected);
+            Assert.Empty(m_AddIn.Unexpected);
         }
 
         [Fact]
@@ -135,7 +72,7 @@ namespace OctaneRenderPlugin.Tests
             Assert.Equal(NODETYPE_TEXTURE_RGBSPECTRUM, color.m_OctaneApiNodeType);
             Assert.Equal(Node.ConvertRgbToLinear(new Float4(0, 0, 148 / 255f, 0)).z, color.m_NodeValueFloat4.z, 5);
 
-            ElementId lamp = m_Doc.AddElement(new Material("Lamp", new Color(255, 255, 255), 0, 128, 100, true));
+            ElementId lamp = m_AddIn.Document.AddElement(new Material("Lamp", new Color(255, 255, 255), 0, 128, 100, true));
             Node emission = Child(MaterialManager.GetMaterialNode(new ElementIndex(lamp)), "emission");
             Assert.Equal(new[] { 40000f, 0.5f }, new[] { Child(emission, "power").m_NodeValueFloat4.x, Child(emission, "efficiency").m_NodeValueFloat4.x });
         }
@@ -147,7 +84,7 @@ namespace OctaneRenderPlugin.Tests
             Assert.True(image.m_OctaneApiNodeType == NODETYPE_TEXTURE_IMAGE && File.Exists(image.m_NodeValueString));
             Node scale = Child(image, "transform", "scale");
             Assert.Equal(254 / 120.481926f, scale.m_NodeValueFloat4.y, 4);
-            m_Answers.Enqueue(f => { ((ScaleTexturesForm)f).scaleUpDown.Value = 2; f.AcceptButton.PerformClick(); });
+            m_AddIn.Answers.Enqueue(f => { ((ScaleTexturesForm)f).scaleUpDown.Value = 2; f.AcceptButton.PerformClick(); });
             All(m_Setup.groupBoxMaterials).OfType<Button>().First(b => b.Text == "Scale Texturemaps").PerformClick();
             Assert.Equal(2 * 254 / 120.481926f, scale.m_NodeValueFloat4.y, 4);
         }
@@ -160,9 +97,7 @@ namespace OctaneRenderPlugin.Tests
             Show("Fabric");
             MaterialManager.MenuCommand_Paste();
             AssertShownAndWired("Fabric", NODETYPE_MATERIAL_SPECULAR);
-            var stats = new RenderStatistics();
-            OctaneWrapper.GetRenderStatistics(ref stats);
-            Assert.Equal(6, stats.mMaterialCount);   // five and "Unknown"
+            Assert.Equal(6, Statistics().mMaterialCount);   // five and "Unknown"
         }
 
         [Fact]
@@ -179,7 +114,7 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void OcsDefaultLoadsWhenThereIsNoXmlDefault()
         {
-            string defaults = Directory.CreateDirectory(Path.Combine(m_Home, "OctaneRender for Revit", "Defaults")).FullName;
+            string defaults = Directory.CreateDirectory(Path.Combine(m_AddIn.Home, "OctaneRender for Revit", "Defaults")).FullName;
             OctaneWrapper.SaveNodeToFile(Show("Glass Block").m_OctaneApiNode, Path.Combine(defaults, "Brick_ Common.ocs"));
             Show("Brick, Common");
             MaterialManager.MenuCommand_LoadFromDefault();
@@ -190,13 +125,13 @@ namespace OctaneRenderPlugin.Tests
         public void MaterialExportedAsXmlOrToLocalDbImportsIntoAnotherAndIsReconvertedFromRevit()
         {
             foreach (var (file, export, import) in new (string, Action, Action)[] {
-                (Path.Combine(m_Home, "glass.xml"), MaterialManager.MenuCommand_Export, MaterialManager.MenuCommand_Import),
+                (Path.Combine(m_AddIn.Home, "glass.xml"), MaterialManager.MenuCommand_Export, MaterialManager.MenuCommand_Import),
                 (Path.Combine(OctaneWrapper.GetLocalDbFolder(), "glass.orbx"), MaterialManager.MenuCommand_ExportMaterialToORBX, () => MaterialManager.MenuCommand_LoadMaterialFromORBX(true)) })
             {
                 foreach (var (name, command) in new (string, Action)[] { ("Glass Block", export), ("Concrete", import) })
                 {
                     Show(name);
-                    AnswerFileDialog(file);
+                    m_AddIn.AnswerFileDialog(file);
                     command();
                 }
                 AssertShownAndWired("Concrete", NODETYPE_MATERIAL_SPECULAR);
@@ -226,7 +161,7 @@ namespace OctaneRenderPlugin.Tests
         public void LiveDbMaterialBringsItsTextureAndScalesItAndIsKeptAsAFavourite()
         {
             Show("Concrete");
-            m_Answers.Enqueue(f =>
+            m_AddIn.Answers.Enqueue(f =>
             {
                 ListBox[] lists = All(f).OfType<ListBox>().ToArray();
                 lists[0].SelectedIndex = 1;   // Wood
@@ -236,7 +171,7 @@ namespace OctaneRenderPlugin.Tests
             MaterialManager.MenuCommand_LoadFromLiveDB();
             AssertShownAndWired("Concrete", NODETYPE_MATERIAL_DIFFUSE);
             Node image = Child(Root(), "diffuse");
-            Assert.Equal(Path.Combine(m_Config.LiveDbTexturemapFolder, "oak_floor.png"), image.m_NodeValueString);
+            Assert.Equal(Path.Combine(m_AddIn.Config.LiveDbTexturemapFolder, "oak_floor.png"), image.m_NodeValueString);
             Assert.Equal(100, Child(image, "transform", "scale").m_NodeValueFloat4.x, 3);
 
             MaterialManager.MenuCommand_SaveAsFavourite();

@@ -1,65 +1,32 @@
 using System;
-using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 using Xunit;
+using static OctaneRenderPlugin.Tests.AddIn;
 
 namespace OctaneRenderPlugin.Tests
 {
     // The add-in's data kept in the host document: Save, then Reopen (closing and opening the
     // same in-memory document), as the host example does them.
-    [Collection("Configuration")]
+    [Collection(AddIn.Collection)]
     public class SaveTests : IDisposable
     {
-        readonly string m_Home = Path.Combine(Path.GetTempPath(), "savetest-" + Guid.NewGuid().ToString("N"));
-        readonly string m_OldHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-        readonly Document m_Doc;
-        readonly UIControlledApplication m_Host;
+        readonly AddIn m_AddIn = new AddIn();
         readonly ElementId m_Chair, m_Walnut;
         readonly string m_Obj;
 
         public SaveTests()
         {
-            Directory.CreateDirectory(m_Home);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_Home);
-            new Configuration();
-            m_Obj = Path.Combine(m_Home, "seat.obj");
-            File.WriteAllText(m_Obj, "o seat\nv 0 0 0\nv 1 0 0\nv 0 1 0\nusemtl Cushion\nf 1 2 3\n");
-
-            var app = new Autodesk.Revit.ApplicationServices.Application();
-            m_Doc = RevitHost.ObjModel.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample", "sample.obj"), app);
-            m_Host = new UIControlledApplication(new UIApplication(app));
-            new Application().OnStartup(m_Host);
-            m_Host.ControlledApplication.RaiseDocumentOpened(m_Doc);
-            m_Host.RaiseIdling();
-            var elements = new FilteredElementCollector(m_Doc).ToList();
-            m_Chair = elements.First(e => e is FamilyInstance && e.Name == "Chair").Id;
-            m_Walnut = elements.First(e => e is Material && e.Name == "Walnut").Id;
+            m_Obj = m_AddIn.WriteFile("seat.obj", "o seat\nv 0 0 0\nv 1 0 0\nv 0 1 0\nusemtl Cushion\nf 1 2 3\n");
+            m_Chair = m_AddIn.Named<FamilyInstance>("Chair").First().Id;
+            m_Walnut = m_AddIn.Named<Material>("Walnut").First().Id;
         }
 
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_OldHome);
-            Directory.Delete(m_Home, true);
-        }
+        public void Dispose() { m_AddIn.Dispose(); }
 
-        void SaveAndReopen()
-        {
-            m_Host.ControlledApplication.RaiseDocumentSaving(m_Doc);
-            m_Host.ControlledApplication.RaiseDocumentClosing(m_Doc);
-            m_Host.ControlledApplication.RaiseDocumentOpened(m_Doc);
-        }
+        static Node Fov() => RenderTarget("camera", "fov");
 
-        static Node Fov()
-        {
-            return RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera").GetChildNode("fov");
-        }
-
-        Node WalnutColour()
-        {
-            return MaterialManager.GetMaterialNode(new ElementIndex(m_Walnut)).GetChildNode("diffuse");
-        }
+        Node WalnutColour() => MaterialManager.GetMaterialNode(new ElementIndex(m_Walnut)).GetChildNode("diffuse");
 
         void ChangeAll()
         {
@@ -81,7 +48,7 @@ namespace OctaneRenderPlugin.Tests
             ChangeAll();
             Node oldFov = Fov();
 
-            SaveAndReopen();
+            m_AddIn.SaveAndReopen();
 
             Assert.NotSame(oldFov, Fov());
             Assert.Equal(70, Fov().m_NodeValueFloat4.x);
@@ -95,10 +62,10 @@ namespace OctaneRenderPlugin.Tests
         public void PurgeThenSaveAndReopenGiveTheDefaultsBack()
         {
             ChangeAll();
-            SaveAndReopen();
+            m_AddIn.SaveAndReopen();
 
             Application.thisApp.PurgeOctaneData();
-            SaveAndReopen();
+            m_AddIn.SaveAndReopen();
 
             Assert.Equal(50, Fov().m_NodeValueFloat4.x);
             Assert.NotEqual(0.2f, WalnutColour().m_NodeValueFloat4.y, 3);
@@ -106,22 +73,30 @@ namespace OctaneRenderPlugin.Tests
         }
 
         [Fact]
+        public void TheCommandLoadsTheStoredDataOfADocumentOpenBeforeTheAddInStarted()
+        {
+            Fov().m_NodeValueFloat4.x = 70;
+            Fov().SetOctaneApiNodeValue();
+            m_AddIn.Host.ControlledApplication.RaiseDocumentSaving(m_AddIn.Document);
+            // what a newly started add-in holds: nothing of this document
+            HostManager.m_LoadedDocument = null;
+            ViewManager.ClearAllViews();
+
+            m_AddIn.OpenSetup();
+
+            Assert.Equal(70, Fov().m_NodeValueFloat4.x);
+        }
+
+        [Fact]
         public void ALockedCameraComesBackLockedUnderItsOwnPinName()
         {
             UiManager.SetCameraLocked(true);
-            try
-            {
-                SaveAndReopen();
+            m_AddIn.SaveAndReopen();
 
-                Node cameraNode = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
-                Assert.NotNull(cameraNode);
-                Assert.True(cameraNode.m_IsCameraLocked);
-                Assert.True(UiManager.IsCameraLocked());
-            }
-            finally
-            {
-                UiManager.SetCameraLocked(false);
-            }
+            Node cameraNode = RenderTarget("camera");
+            Assert.NotNull(cameraNode);
+            Assert.True(cameraNode.m_IsCameraLocked);
+            Assert.True(UiManager.IsCameraLocked());
         }
     }
 }

@@ -1,77 +1,31 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 using Xunit;
+using static OctaneRenderPlugin.Tests.AddIn;
 using Point = System.Drawing.Point;
 using View = Autodesk.Revit.DB.View;
 
 namespace OctaneRenderPlugin.Tests
 {
-    /// <summary>
-    /// The sample model, with the add-in's configuration in a temporary folder. Every test class
-    /// that touches the add-in's statics joins this collection, which runs alone.
-    /// </summary>
-    public class AddInFixture : IDisposable
-    {
-        public readonly string m_Home = Path.Combine(Path.GetTempPath(), "addin-" + Guid.NewGuid().ToString("N"));
-        public readonly Document m_Document;
-        public readonly View3D m_View, m_SecondView;
-
-        public AddInFixture()
-        {
-            // The configuration may be loaded already: its folder must exist.
-            Directory.CreateDirectory(Path.Combine(m_Home, "OctaneRender for Revit"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_Home);
-            m_Document = RevitHost.ObjModel.Load(Path.Combine(Path.GetDirectoryName(typeof(AddInFixture).Assembly.Location), "sample", "sample.obj"));
-            m_View = (View3D)m_Document.ActiveView;
-            m_SecondView = RevitHost.ObjModel.AddView3D(m_Document, "{3D} 2", new XYZ(1, -1, 0.5));
-        }
-
-        public void Dispose() { Directory.Delete(m_Home, true); }
-    }
-
-    [CollectionDefinition("AddIn", DisableParallelization = true)]
-    public class AddInCollection : ICollectionFixture<AddInFixture> { }
-
-    [Collection("AddIn")]
+    [Collection(AddIn.Collection)]
     public class StartTests : IDisposable
     {
-        private readonly AddInFixture m_Fixture;
+        private readonly AddIn m_AddIn = new AddIn();
+        private readonly View3D m_View, m_SecondView;
 
-        public StartTests(AddInFixture fixture)
+        public StartTests()
         {
-            m_Fixture = fixture;
-            UIControlledApplication ui = new UIControlledApplication(new UIApplication(fixture.m_Document.Application));
-            new Application().OnStartup(ui);
-            ui.RaiseIdling();
-            fixture.m_Document.ActiveView = fixture.m_View;
-            ViewManager.ClearAllViews();
-            HostManager.HandleViewChangeEvent();
+            m_View = (View3D)m_AddIn.Document.ActiveView;
+            m_SecondView = RevitHost.ObjModel.AddView3D(m_AddIn.Document, "{3D} 2", new XYZ(1, -1, 0.5));
         }
 
-        public void Dispose()
-        {
-            UiManager.CloseSetupWindow();
-            UiManager.SetCameraLocked(false);
-        }
-
-        private static SetupForm OpenSetupWindow()
-        {
-            string message = "";
-            Assert.Equal(Result.Succeeded, new Command().Execute(new ExternalCommandData(), ref message, new ElementSet()));
-            return UiManager.GetSetupForm();
-        }
-
-        private static Control SettingsBox(SetupForm form) { return form.Controls.Find("groupBoxSettings", true)[0]; }
+        public void Dispose() { m_AddIn.Dispose(); }
 
         private static Float4 PinValue(Node node, string pinName)
         {
-            Float4 value = new Float4();
-            OctaneWrapper.GetFloat4Param(OctaneWrapper.GetPinNodeByName(node.m_OctaneApiNode, pinName), 0, ref value);
-            return value;
+            return Value(OctaneWrapper.GetPinNodeByName(node.m_OctaneApiNode, pinName));
         }
 
         [Fact]
@@ -79,9 +33,9 @@ namespace OctaneRenderPlugin.Tests
         {
             UiManager.Configuration.SetupX = 150;
             UiManager.Configuration.SetupY = 60;
-            SetupForm form = OpenSetupWindow();
+            SetupForm form = m_AddIn.OpenSetup();
 
-            Assert.Same(form, OpenSetupWindow());
+            Assert.Same(form, m_AddIn.OpenSetup());
             Assert.Equal(new Point(150, 60), form.Location);
             Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), form.settingsTreeView.Nodes[0].Tag);
             Assert.True(form.AccountActivated);
@@ -91,7 +45,7 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void ClosingSavesThePlaceTheShutterSpeedAndTheResolutionLock()
         {
-            SetupForm form = OpenSetupWindow();
+            SetupForm form = m_AddIn.OpenSetup();
             form.Location = new Point(210, 120);
             form.shutterSpeedTextBox.Text = "25";
             bool locked = !UiManager.IsResolutionLocked();
@@ -107,10 +61,8 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void TheTimerFollowsTheHostSelection()
         {
-            SetupForm form = OpenSetupWindow();
-            Element table = new FilteredElementCollector(m_Fixture.m_Document).OfClass(typeof(FamilyInstance)).First(e => e.Name == "Table");
-            new UIDocument(m_Fixture.m_Document).Selection.SetElementIds(new[] { table.Id });
-            form.SetupFormTimerTickEvent(null, EventArgs.Empty);
+            SetupForm form = m_AddIn.OpenSetup();
+            m_AddIn.Select(m_AddIn.Named<FamilyInstance>("Table").First().Id);
 
             Assert.Contains("Walnut", form.selectionMaterialsComboBox.Items.Cast<object>().Select(item => item.ToString()));
             Assert.Equal("Not a proxy", form.proxyButton.Text);
@@ -133,10 +85,10 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void AFloatTypedIntoTheEditBoxReachesTheRendererAndTheTree()
         {
-            SetupForm form = OpenSetupWindow();
-            Node camera = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
+            SetupForm form = m_AddIn.OpenSetup();
+            Node camera = RenderTarget("camera");
             form.settingsTreeView.SelectedNode = camera.GetChildNode("fstop").m_TreeNode;
-            SettingsBox(form).Controls.OfType<TextBox>().First().Text = "5.6";
+            SettingsBox.Controls.OfType<TextBox>().First().Text = "5.6";
 
             Assert.Equal(5.6, PinValue(camera, "fstop").x, 4);
             Assert.Equal("F-stop : 5.6", camera.GetChildNode("fstop").m_TreeNode.Text);
@@ -145,8 +97,8 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void ANewNodeTypeAndDisconnectRewireTheRendererAndLeaveOneTreeItem()
         {
-            SetupForm form = OpenSetupWindow();
-            Node environment = RenderManager.GetCurrentRenderTargetNode().GetChildNode("environment");
+            SetupForm form = m_AddIn.OpenSetup();
+            Node environment = RenderTarget("environment");
             ChooseNodeType(form, environment.GetChildNode("texture"), "Checks Texture");
             Node texture = environment.GetChildNode("texture");
 
@@ -157,19 +109,19 @@ namespace OctaneRenderPlugin.Tests
             ChooseNodeType(form, texture, Node.DELETE_NODE_STRING);
             Assert.Equal(IntPtr.Zero, OctaneWrapper.GetPinNodeByName(environment.m_OctaneApiNode, "texture"));
             Assert.Empty(texture.m_TreeNode.Nodes);
-            Assert.Equal(Node.NOT_CONNECTED_STRING, SettingsBox(form).Controls.OfType<ComboBox>().First().SelectedItem);
+            Assert.Equal(Node.NOT_CONNECTED_STRING, SettingsBox.Controls.OfType<ComboBox>().First().SelectedItem);
         }
 
         private static void ChooseNodeType(SetupForm form, Node node, string type)
         {
             form.settingsTreeView.SelectedNode = node.m_TreeNode;
-            SettingsBox(form).Controls.OfType<ComboBox>().First().SelectedItem = type;
+            SettingsBox.Controls.OfType<ComboBox>().First().SelectedItem = type;
         }
 
         [Fact]
         public void SaveToViewGivesTheViewItsOwnRenderTargetAndDeleteGoesBackToTheDefault()
         {
-            SetupForm form = OpenSetupWindow();
+            SetupForm form = m_AddIn.OpenSetup();
             Node defaultNode = RenderManager.GetCurrentRenderTargetNode();
             ElementIndex view = HostManager.GetActive3dView();
             ViewManager.MenuCommand_SaveToView();
@@ -188,46 +140,39 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void ReopeningTheWindowShowsTheActiveViewsRenderTarget()
         {
-            OpenSetupWindow();
+            m_AddIn.OpenSetup();
             ViewManager.MenuCommand_SaveToView();
             Node viewNode = RenderManager.GetCurrentRenderTargetNode();
             UiManager.CloseSetupWindow();
 
-            m_Fixture.m_Document.ActiveView = m_Fixture.m_SecondView;
-            Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), OpenSetupWindow().settingsTreeView.Nodes[0].Tag);
+            m_AddIn.Document.ActiveView = m_SecondView;
+            Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), m_AddIn.OpenSetup().settingsTreeView.Nodes[0].Tag);
             UiManager.CloseSetupWindow();
-            m_Fixture.m_Document.ActiveView = m_Fixture.m_View;
-            Assert.Same(viewNode, OpenSetupWindow().settingsTreeView.Nodes[0].Tag);
+            m_AddIn.Document.ActiveView = m_View;
+            Assert.Same(viewNode, m_AddIn.OpenSetup().settingsTreeView.Nodes[0].Tag);
         }
 
         [Fact]
         public void LoadFromDefaultBringsBackTheSavedDefault()
         {
-            OpenSetupWindow();
-            Node fstop = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera").GetChildNode("fstop");
+            m_AddIn.OpenSetup();
+            Node fstop = RenderTarget("camera", "fstop");
             fstop.m_NodeValueFloat4.x = 5.6f;
             fstop.SetOctaneApiNodeValue();
             ViewManager.MenuCommand_SaveToDefault();
-            try
-            {
-                fstop.m_NodeValueFloat4.x = 8;
-                fstop.SetOctaneApiNodeValue();
-                ViewManager.MenuCommand_LoadFromDefault();
+            fstop.m_NodeValueFloat4.x = 8;
+            fstop.SetOctaneApiNodeValue();
+            ViewManager.MenuCommand_LoadFromDefault();
 
-                Node loaded = RenderManager.GetCurrentRenderTargetNode();
-                Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), loaded);
-                Assert.Equal(5.6, PinValue(loaded.GetChildNode("camera"), "fstop").x, 4);
-            }
-            finally
-            {
-                Directory.Delete(Path.Combine(m_Fixture.m_Home, "OctaneRender for Revit", "Defaults"), true);
-            }
+            Node loaded = RenderManager.GetCurrentRenderTargetNode();
+            Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), loaded);
+            Assert.Equal(5.6, PinValue(loaded.GetChildNode("camera"), "fstop").x, 4);
         }
 
         [Fact]
         public void PurgeDropsTheViewsRenderTargetsAndShowsTheDefault()
         {
-            SetupForm form = OpenSetupWindow();
+            SetupForm form = m_AddIn.OpenSetup();
             ViewManager.MenuCommand_SaveToView();
             Node viewNode = RenderManager.GetCurrentRenderTargetNode();
             Application.thisApp.PurgeOctaneData();
@@ -241,7 +186,7 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void CudaApplySendsTheTicksToTheDeviceAndResetTicksItAgain()
         {
-            SetupForm form = OpenSetupWindow();
+            SetupForm form = m_AddIn.OpenSetup();
             form.m_CudaCheckBoxes[0].Checked = false;
             RenderManager.MenuCommand_ApplyCudaDevices();
             Assert.False(OctaneWrapper.GetDeviceRenderActivity(0));
@@ -266,7 +211,7 @@ namespace OctaneRenderPlugin.Tests
             Assert.Null(HostManager.GetElement(new ElementId(999999)));
             View browser = (View)HostManager.GetElement(HostManager.GetProjectBrowserElement().m_ViewIndex);
             Assert.Equal(ViewType.ProjectBrowser, browser.ViewType);
-            m_Fixture.m_Document.ActiveView = browser;
+            m_AddIn.Document.ActiveView = browser;
             Assert.Null(HostManager.GetActive3dView());
         }
 
@@ -290,8 +235,8 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void TheCameraFollowsTheHostViewUnlessItIsLocked()
         {
-            Node camera = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
-            ViewOrientation3D orientation = m_Fixture.m_View.GetOrientation();
+            Node camera = RenderTarget("camera");
+            ViewOrientation3D orientation = m_View.GetOrientation();
             RenderManager.UpdateCameraMonitor();
 
             float height = HostManager.ConvertFeetToMillimetres(orientation.EyePosition.Z);
@@ -300,7 +245,7 @@ namespace OctaneRenderPlugin.Tests
             Assert.Equal(orientation.UpDirection.Y, PinValue(camera, "up").z, 4);
 
             UiManager.SetCameraLocked(true);
-            m_Fixture.m_Document.ActiveView = m_Fixture.m_SecondView;
+            m_AddIn.Document.ActiveView = m_SecondView;
             RenderManager.UpdateCameraMonitor();
             Assert.Equal(height, PinValue(camera, "pos").y);
         }

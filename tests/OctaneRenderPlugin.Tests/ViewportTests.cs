@@ -1,74 +1,35 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Autodesk.Revit.UI;
-using RevitHost;
 using Xunit;
+using static OctaneRenderPlugin.Tests.AddIn;
 
 namespace OctaneRenderPlugin.Tests
 {
-    // The viewport opened from the setup window on the host example's sample model (264
-    // triangles, 8 elements), with a fresh configuration for each test.
-    [Collection("Configuration")]
+    // The viewport opened from the setup window on the sample model.
+    [Collection(AddIn.Collection)]
     public class ViewportTests : IDisposable
     {
-        readonly string m_Home = Path.Combine(Path.GetTempPath(), "vptest-" + Guid.NewGuid().ToString("N"));
-        readonly string m_OldHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-        readonly ConfigurationData m_OldData;
-        readonly ConfigurationData m_Data = new ConfigurationData();
-        ViewportForm m_Viewport;
+        readonly AddIn m_AddIn = new AddIn();
+        readonly ViewportForm m_Viewport;
 
         public ViewportTests()
         {
-            Directory.CreateDirectory(m_Home);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_Home);
-            new Configuration();
-            m_OldData = UiManager.GetConfiguration().m_ConfigurationData;
-            UiManager.GetConfiguration().m_ConfigurationData = m_Data;
-            m_Data.ProgressiveSaveOutputFolder = m_Home;
-            m_Data.ViewportX = 30;
-            m_Data.ViewportWidth = 500;
-            m_Data.ViewportHeight = 400;
-
-            // started as the host starts the add-in, then the ribbon button and Open Viewport
-            var app = new Autodesk.Revit.ApplicationServices.Application();
-            var doc = ObjModel.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample", "sample.obj"), app);
-            var host = new UIControlledApplication(new UIApplication(app));
-            new Application().OnStartup(host);
-            host.ControlledApplication.RaiseDocumentOpened(doc);
-            host.RaiseIdling();
-            string message = null;
-            new Command().Execute(null, ref message, null);
-            UiManager.GetSetupForm().SettingsOpenViewportButton.PerformClick();
-            m_Viewport = UiManager.GetViewportForm();
+            m_AddIn.Config.ProgressiveSaveOutputFolder = m_AddIn.Home;
+            m_AddIn.Config.ViewportX = 30;
+            m_AddIn.Config.ViewportWidth = 500;
+            m_AddIn.Config.ViewportHeight = 400;
+            m_AddIn.OpenSetup();
+            m_Viewport = OpenViewport();
         }
 
-        public void Dispose()
-        {
-            UiManager.SetCameraLocked(false);
-            UiManager.CloseSetupWindow();
-            UiManager.GetConfiguration().m_ConfigurationData = m_OldData;
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_OldHome);
-            Directory.Delete(m_Home, true);
-        }
-
-        static void Pump(int milliseconds)
-        {
-            for (DateTime end = DateTime.Now.AddMilliseconds(milliseconds); DateTime.Now < end; System.Threading.Thread.Sleep(10))
-                System.Windows.Forms.Application.DoEvents();
-        }
-
-        static IEnumerable<Control> AllControls(Control control)
-        {
-            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
-        }
+        public void Dispose() { m_AddIn.Dispose(); }
 
         T Item<T>() where T : ToolStripItem
         {
-            return AllControls(m_Viewport).OfType<ToolStrip>().SelectMany(s => s.Items.OfType<T>()).First();
+            return All(m_Viewport).OfType<ToolStrip>().SelectMany(s => s.Items.OfType<T>()).First();
         }
 
         bool PressKey(Keys key)
@@ -77,10 +38,7 @@ namespace OctaneRenderPlugin.Tests
             return m_Viewport.PreProcessMessage(ref keyDown);
         }
 
-        static Float4 CameraPin(string pinName)
-        {
-            return RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera").GetChildNode(pinName).m_NodeValueFloat4;
-        }
+        static Float4 CameraPin(string pinName) => RenderTarget("camera", pinName).m_NodeValueFloat4;
 
         [Fact]
         public void OpenViewportShowsTheRenderAndTheLoadedModelsStatistics()
@@ -89,7 +47,7 @@ namespace OctaneRenderPlugin.Tests
             Assert.Contains("Triangles: 264", Item<ToolStripStatusLabel>().Text);
             Assert.DoesNotContain("Loaded:", Item<ToolStripStatusLabel>().Text);
 
-            m_Data.DisplayDiagnostics = true;
+            m_AddIn.Config.DisplayDiagnostics = true;
             Pump(400);
             Assert.Contains("Loaded: 8 elements, 264 triangles", Item<ToolStripStatusLabel>().Text);
         }
@@ -97,9 +55,9 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void CancelDuringALoadStopsItAndTheNextLoadRunsWhole()
         {
-            SetupForm setupForm = UiManager.GetSetupForm();
-            Control status = setupForm.Controls.Find("statusLabel", true)[0];
-            Button cancel = (Button)setupForm.Controls.Find("cancelButton", true)[0];
+            SetupForm setupForm = Setup;
+            Control status = Find<Label>(setupForm, "statusLabel");
+            Button cancel = Find<Button>(setupForm, "cancelButton");
             EventHandler clickCancel = (s, e) => { if (cancel.Visible) cancel.PerformClick(); };
             IntPtr renderTarget = RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode;
             OctaneWrapper.SetPinNodeByPinName(renderTarget, "mesh", IntPtr.Zero);
@@ -118,13 +76,13 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void UnlockedResolutionFollowsThePanelAndLockedItStays()
         {
-            UiManager.GetSetupForm().resolutionLockCheckBox.Checked = false;
+            Setup.resolutionLockCheckBox.Checked = false;
             m_Viewport.Size = new Size(600, 450);
             Node resolution = RenderManager.GetResolutionNode();
             Assert.Equal(m_Viewport.panel1.Width - UiManager.m_ViewportPadding, resolution.m_NodeValueInt3.x);
             Assert.Equal(m_Viewport.panel1.Height - UiManager.m_ViewportPadding, resolution.m_NodeValueInt3.y);
 
-            UiManager.GetSetupForm().resolutionLockCheckBox.Checked = true;
+            Setup.resolutionLockCheckBox.Checked = true;
             int lockedWidth = resolution.m_NodeValueInt3.x;
             m_Viewport.Size = new Size(520, 420);
             Assert.Equal(lockedWidth, resolution.m_NodeValueInt3.x);
@@ -133,12 +91,12 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void RenderPassComboListsTheEnabledPassesAndKeepsTheChosenOne()
         {
-            SetupForm setupForm = UiManager.GetSetupForm();
-            Node passes = RenderManager.GetCurrentRenderTargetNode().GetChildNode("renderPasses");
+            SetupForm setupForm = Setup;
+            Node passes = RenderTarget("renderPasses");
             Action<string, bool> enable = (pinName, on) =>
             {
                 setupForm.settingsTreeView.SelectedNode = passes.GetChildNode(pinName).m_TreeNode;
-                AllControls(setupForm).OfType<GroupBox>().First(g => g.Text == "Node Parameters").Controls.OfType<CheckBox>().First().Checked = on;
+                SettingsBox.Controls.OfType<CheckBox>().First().Checked = on;
             };
             ToolStripComboBox combo = Item<ToolStripComboBox>();
             try
@@ -170,7 +128,7 @@ namespace OctaneRenderPlugin.Tests
             Assert.Equal(pos.x + 0.1f * (target.x - pos.x), CameraPin("pos").x, 2);
             Assert.Equal(target.z + 0.1f * (target.z - pos.z), CameraPin("target").z, 2);
 
-            m_Data.ViewportNavigationKeys = 1;
+            m_AddIn.Config.ViewportNavigationKeys = 1;
             float y = CameraPin("pos").y;
             Assert.False(PressKey(Keys.E));
             Assert.True(PressKey(Keys.PageUp));
@@ -186,13 +144,13 @@ namespace OctaneRenderPlugin.Tests
         [Fact]
         public void ProgressiveSaveNumbersOnFromTheLastImageInTheChosenFormat()
         {
-            File.WriteAllText(Path.Combine(m_Home, "viewport00001.jpg"), "");
-            m_Data.FileSaveFormat = 1;
-            m_Data.ProgressiveSaveInterval = 0;
-            m_Data.ProgressiveSaveEnabled = true;
+            m_AddIn.WriteFile("viewport00001.jpg", "");
+            m_AddIn.Config.FileSaveFormat = 1;
+            m_AddIn.Config.ProgressiveSaveInterval = 0;
+            m_AddIn.Config.ProgressiveSaveEnabled = true;
             Pump(400);
 
-            byte[] bytes = File.ReadAllBytes(Path.Combine(m_Home, "viewport00002.jpg"));
+            byte[] bytes = File.ReadAllBytes(Path.Combine(m_AddIn.Home, "viewport00002.jpg"));
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, bytes.Take(2));
         }
 
