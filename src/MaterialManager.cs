@@ -84,7 +84,7 @@ namespace OctaneRenderPlugin
             {
                 if (m_Materials[materialId] == oldNode)
                 {
-                    // Setting a value ends the enumeration, so the loop is left straight away.
+                    // The loop is left right after the value is set, before the enumeration goes on.
                     m_Materials[materialId] = newNode;
                     newNode.m_ElementIndex = oldNode.m_ElementIndex;
                     newNode.m_PinName = oldNode.m_PinName;
