@@ -133,6 +133,8 @@ namespace OctaneRenderPlugin
             RenderManager.SetCurrentRenderTarget(renderTargetNode);
             RenderManager.DeleteOldRendertarget(oldRenderTargetNode);
             ViewManager.RecreateTree();
+            if (UiManager.IsSetupWindowOpen())
+                UiManager.GetSetupForm().RefreshSelectionControls();
             if (UiManager.IsViewportOpen())
                 RenderManager.LoadScene();
         }

@@ -217,13 +217,14 @@ namespace OctaneRenderPlugin
         /// <summary>
         /// Stores the add-in's data in the document inside one transaction: each material's tree on
         /// its material, each 3D view's render target on its view, and the project-wide data (the default render target, the proxies
-        /// and their materials) on the Project Browser element.
+        /// and their materials) on the Project Browser element. A document whose data the add-in has
+        /// not loaded keeps what it stores.
         /// </summary>
         public static void SaveOctaneData()
         {
             Document document = GetCurrentDocument();
             ElementIndex projectBrowser = GetProjectBrowserElement();
-            if (projectBrowser == null)
+            if (projectBrowser == null || document != m_LoadedDocument)
                 return;
             Node.CreateSchemas();
             Transaction transaction = new Transaction(document, "Save render settings");
@@ -277,6 +278,8 @@ namespace OctaneRenderPlugin
             HandleViewChangeEvent();
             Node cameraNode = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
             UiManager.SetCameraLocked(cameraNode != null && cameraNode.m_IsCameraLocked);
+            if (UiManager.IsSetupWindowOpen())
+                UiManager.GetSetupForm().RefreshSelectionControls();
         }
 
         /// <summary>

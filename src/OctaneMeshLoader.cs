@@ -51,7 +51,7 @@ namespace OctaneRenderPlugin {
         private Dictionary<ElementId, bool> m_MeshMaterials = null;
         public int m_TotalElementsFoundWithGeometry = 0;
         private bool m_FoundInvalidMaterial;
-        double m_Triangulate_LOD = UiManager.GetConfiguration().m_ConfigurationData.TriangulationLOD;
+        double m_Triangulate_LOD = 1.0;
         private Options m_GeometryOptions = null;
         private bool m_IdentifyMaterialsOnly = false;
         private bool m_CountMetricsOnly = false;

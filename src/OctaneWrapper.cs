@@ -262,7 +262,7 @@ namespace OctaneRenderPlugin
         public static extern void GetRenderImageSize(ref int width, ref int height);
 
         [DllImport(Dll)]
-        public static extern void GetRenderImage([In, Out] byte[] bgra, int width, int height);
+        public static extern void GetRenderImage([In, Out] byte[] bgra, int width, int height, string renderPass);
 
         // ---- node graph files and text
 

@@ -138,6 +138,7 @@ namespace OctaneRenderPlugin
         {
             SetupForm setupForm = UiManager.GetSetupForm();
             m_CancelLoad = false;
+            bool cancelled = false;
             setupForm.HideButtons();
             try
             {
@@ -145,7 +146,7 @@ namespace OctaneRenderPlugin
                 loader.ExtractSceneGeometry();
                 if (m_CancelLoad)
                 {
-                    setupForm.SetStatusText("Load cancelled.");
+                    cancelled = true;
                     return;
                 }
                 m_LoadedElements = (int)loader.m_ExportContext.m_NumElements;
@@ -160,6 +161,9 @@ namespace OctaneRenderPlugin
             finally
             {
                 setupForm.ShowButtons();
+                // The status line is hidden with the buttons back, so the user is told here.
+                if (cancelled)
+                    MessageBox.Show("Load cancelled.", "Render");
             }
         }
 
@@ -195,12 +199,16 @@ namespace OctaneRenderPlugin
         public static void MenuCommand_Activate(string userId, string password)
         {
             bool activated = OctaneWrapper.Activate(userId, password);
+            if (activated)
+                UiManager.GetSetupForm().AccountActivated = true;
             ShowActivationResult(activated);
         }
 
         public static void MenuCommand_Deactivate(string userId, string password)
         {
             bool deactivated = OctaneWrapper.Deactivate(userId, password);
+            if (deactivated)
+                UiManager.GetSetupForm().AccountActivated = false;
             ShowActivationResult(deactivated);
         }
 

@@ -158,6 +158,16 @@ namespace OctaneRenderPlugin {
 			OctaneWrapper.StartNetStatusListener();
 		}
 
+		/// <summary>
+		/// Rebuilds the selection's controls as the timer does on a new selection, for data that
+		/// changed under an unchanged selection.
+		/// </summary>
+		public void RefreshSelectionControls()
+		{
+			m_SelectedElements = null;
+			SetupFormTimerTickEvent(null, EventArgs.Empty);
+		}
+
 		public void SetupFormTimerTickEvent(object sender, EventArgs args)
 		{
 			try
@@ -1315,8 +1325,9 @@ namespace OctaneRenderPlugin {
 				OctaneWrapper.GetOutOfCoreMemoryUsage(ref outOfCoreMemoryUsage);
 
 				// If the text is empty, not a number or negative, ulong.Parse throws, the empty
-				// catch swallows it, and the value fetched from the wrapper is kept.
-				ulong limitGb = outOfCoreMemoryUsage.maxOutOfCore;
+				// catch swallows it, and the value fetched from the wrapper, in bytes, is kept in
+				// GB and MB as the tab shows it.
+				ulong limitGb = outOfCoreMemoryUsage.maxOutOfCore / 1024 / 1024 / 1024;
 				try
 				{
 					limitGb = ulong.Parse(outOfCoreLimitTextBox.Text);
@@ -1325,7 +1336,7 @@ namespace OctaneRenderPlugin {
 				{
 				}
 
-				ulong headroomMb = OctaneWrapper.GetOutOfCoreGpuHeadroom();
+				ulong headroomMb = OctaneWrapper.GetOutOfCoreGpuHeadroom() / 1024 / 1024;
 				try
 				{
 					headroomMb = ulong.Parse(outOfCoreHeadroomTextBox.Text);

@@ -65,7 +65,6 @@ namespace OctaneRenderPlugin
             }
             m_SetupForm = new SetupForm();
             m_SetupForm.FormClosed += SetupFormClosed;
-            m_SetupForm.SetActivationStatus();
             m_SetupForm.PopulateCudaDevices();
             m_SetupWindowOpen = true;
             ViewManager.RecreateTree();

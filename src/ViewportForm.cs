@@ -174,7 +174,7 @@ namespace OctaneRenderPlugin
 
         private void renderPassComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            panel1.Invalidate();
+            ViewportTimerTickEvent(sender, e);
         }
 
         private void cameraLockButton_CheckedChanged(object sender, EventArgs e)
@@ -289,7 +289,8 @@ namespace OctaneRenderPlugin
         }
 
         /// <summary>
-        /// Fetches the image and statistics and runs the progressive save. After an error the
+        /// Fetches the image of the chosen render pass and the statistics and runs the progressive
+        /// save; a newly chosen pass is fetched at once. After an error the
         /// timer stays stopped, so the message is not repeated on every tick.
         /// </summary>
         private void ViewportTimerTickEvent(object sender, EventArgs args)
@@ -303,7 +304,7 @@ namespace OctaneRenderPlugin
                     // BGRA bytes are the memory layout of a 32bpp ARGB bitmap, whose stride is
                     // always width * 4.
                     byte[] pixels = new byte[width * height * 4];
-                    OctaneWrapper.GetRenderImage(pixels, width, height);
+                    OctaneWrapper.GetRenderImage(pixels, width, height, m_RenderPassComboBox.SelectedItem as string);
                     Bitmap image = new Bitmap(width, height, PixelFormat.Format32bppArgb);
                     BitmapData data = image.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
                     Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);

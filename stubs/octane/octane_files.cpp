@@ -291,7 +291,8 @@ API void* DownloadLiveDbMaterial(int materialId, const char* textureFolder) {
         auto it = n->attrs.find("filename");
         if (it == n->attrs.end() || it->second.empty() || fs::path(it->second).is_absolute()) continue;
         fs::path src = mats[ix].parent_path() / it->second, dst = dest / fs::path(it->second).filename();
-        if (fs::copy_file(src, dst, fs::copy_options::overwrite_existing, ec)) it->second = dst.string();
+        // the copy's path goes back in the add-in's form: its folder as given, a backslash, the file name
+        if (fs::copy_file(src, dst, fs::copy_options::overwrite_existing, ec)) it->second = (textureFolder && *textureFolder ? std::string(textureFolder) : dest.string()) + "\\" + dst.filename().string();
         else logLine("LiveDB: texture " + src.string() + " could not be copied");
     }
     logLine("LiveDB: downloaded " + mats[ix].stem().string() + " (textures in " + dest.string() + ")");

@@ -156,11 +156,11 @@ static void buildTypes() {
     T(T_ALPHAIMAGE, "alphaImage", "Texture", "Alpha Image", imageTex(1));
     T(T_FLOATIMAGE, "floatImage", "Texture", "Float Image", imageTex(1));
     T(T_EM_BLACKBODY, "blackbodyEmission", "Emission", "Blackbody Emission",
-      {FT("efficiency", 0.025f, "Efficiency", "Efficiency of the emitter"), F("power", 100, 0, 10000, "Power", "Power in watts", true),
+      {FT("efficiency", 0.025f, "Efficiency", "Efficiency of the emitter"), F("power", 100, 0, 1000000, "Power", "Power in watts", true),
        F("temperature", 6500, 500, 12000, "Temperature", "Colour temperature in kelvin"), B("normalize", 1, "Normalize", "Keep the luminance constant"),
        B("surfaceBrightness", 0, "Surface brightness", "Power is per unit area")});
     T(T_EM_TEXTURE, "textureEmission", "Emission", "Texture Emission",
-      {FT("efficiency", 0.025f, "Efficiency or texture", "Emitted colour or efficiency"), F("power", 100, 0, 10000, "Power", "Power in watts", true),
+      {FT("efficiency", 0.025f, "Efficiency or texture", "Emitted colour or efficiency"), F("power", 100, 0, 1000000, "Power", "Power in watts", true),
        B("surfaceBrightness", 0, "Surface brightness", "Power is per unit area")});
     T(T_MED_ABSORPTION, "absorptionMedium", "Medium", "Absorption Medium",
       {FT("absorption", 1, "Absorption", "Absorption per unit"), F("scale", 100, 0.0001f, 10000, "Density", "Density scale", true),
@@ -585,7 +585,11 @@ API void GetRenderImageSize(int* w, int* h) {
     *w = (r && r->i3.count(0)) ? r->i3[0][0] : 0;
     *h = (r && r->i3.count(0)) ? r->i3[0][1] : 0;
 }
-API void GetRenderImage(unsigned char* bgra, int w, int h) {
+// the picture stays blank; the log tells each change of the render pass an image is asked for
+static std::string g_imagePass;
+API void GetRenderImage(unsigned char* bgra, int w, int h, const char* pass) {
+    LK;
+    if (std::string(pass ? pass : "") != g_imagePass) { g_imagePass = pass ? pass : ""; logLine("Image asked for render pass \"" + g_imagePass + "\""); }
     if (!bgra || w <= 0 || h <= 0) return;
     for (long i = 0; i < (long)w * h; i++) { bgra[4 * i] = bgra[4 * i + 1] = bgra[4 * i + 2] = 0; bgra[4 * i + 3] = 255; }
 }

@@ -73,8 +73,11 @@ namespace OctaneRenderPlugin.Tests
             if (top == null || top == m_Answered) return;
             m_Answered = top;
             if (Answers.Count > 0) Answers.Dequeue()(top);
-            else { Unexpected.Add(top.Text + ": " + top.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(top)); top.Close(); }   // Mono's message box draws its text itself
+            else { Unexpected.Add(top.Text + ": " + MessageText(top)); top.Close(); }
         }
+
+        // Mono's message box draws its text itself
+        public static object MessageText(Form box) => box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
 
         // Mono's file dialog: the name typed into its combo box, then Save or Open
         public void AnswerFileDialog(string file)

@@ -23,6 +23,7 @@ namespace OctaneRenderPlugin.Tests
             m_AddIn.Config.TexturemapPath = Path.Combine(m_AddIn.Home, "tex") + "/";
             m_AddIn.Config.LiveDbTexturemapFolder = Path.Combine(m_AddIn.Home, "live");
             m_Setup = m_AddIn.OpenSetup();
+            m_Setup.AccountActivated = true;   // the jobs of this tab begin behind the renderer's activation check
             m_Setup.SelectMaterialTab();
             m_Setup.SetupFormTimerTickEvent(null, EventArgs.Empty);
             OpenViewport();
@@ -171,7 +172,7 @@ namespace OctaneRenderPlugin.Tests
             MaterialManager.MenuCommand_LoadFromLiveDB();
             AssertShownAndWired("Concrete", NODETYPE_MATERIAL_DIFFUSE);
             Node image = Child(Root(), "diffuse");
-            Assert.Equal(Path.Combine(m_AddIn.Config.LiveDbTexturemapFolder, "oak_floor.png"), image.m_NodeValueString);
+            Assert.Equal(m_AddIn.Config.LiveDbTexturemapFolder + @"\oak_floor.png", image.m_NodeValueString);
             Assert.Equal(100, Child(image, "transform", "scale").m_NodeValueFloat4.x, 3);
 
             MaterialManager.MenuCommand_SaveAsFavourite();

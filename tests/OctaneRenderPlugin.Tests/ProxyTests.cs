@@ -24,6 +24,7 @@ namespace OctaneRenderPlugin.Tests
             m_Obj = m_AddIn.WriteFile("chair.obj", "v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nv 0 0 1\nusemtl Wood\nf 1 2 3 4\nf 1 2 5\nusemtl Fabric\nf 1 4 5\nf 2 3 5\n");
             m_Chairs = m_AddIn.Named<FamilyInstance>("Chair").Select(e => e.Id).ToArray();
             m_Setup = m_AddIn.OpenSetup();
+            m_Setup.AccountActivated = true;   // the jobs of this tab begin behind the renderer's activation check
             m_Setup.SelectMaterialTab();
         }
 
@@ -116,6 +117,15 @@ namespace OctaneRenderPlugin.Tests
             nodeType.SelectedItem = OctaneWrapper.ApiNodeTypesStr[(int)OctaneNodeType.NODETYPE_MATERIAL_GLOSSY, 2];
 
             Assert.Equal((int)OctaneNodeType.NODETYPE_MATERIAL_GLOSSY, OctaneWrapper.GetNodeType(OctaneWrapper.GetPinNodeByName(ProxyMesh(1), "Fabric")));
+        }
+
+        [Fact]
+        public void PurgeRefreshesTheSelectedProxysButtonAndSlotList()
+        {
+            MakeProxy(m_Chairs[0], m_Obj);
+            Application.thisApp.PurgeOctaneData();
+            Assert.NotEqual(IsProxy, m_Setup.proxyButton.Text);
+            Assert.DoesNotContain("chair_Fabric", SlotMaterials.Select(i => i.ToString()));
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace OctaneRenderPlugin.Tests
         }
 
         [Fact]
-        public void TheCommandLoadsTheStoredDataOfADocumentOpenBeforeTheAddInStarted()
+        public void TheCommandLoadsTheStoredDataOfADocumentOpenBeforeTheAddInStartedAndASaveBeforeLeavesIt()
         {
             Fov().m_NodeValueFloat4.x = 70;
             Fov().SetOctaneApiNodeValue();
@@ -81,6 +81,7 @@ namespace OctaneRenderPlugin.Tests
             // what a newly started add-in holds: nothing of this document
             HostManager.m_LoadedDocument = null;
             ViewManager.ClearAllViews();
+            m_AddIn.Host.ControlledApplication.RaiseDocumentSaving(m_AddIn.Document);   // stores nothing over the unloaded data
 
             m_AddIn.OpenSetup();
 

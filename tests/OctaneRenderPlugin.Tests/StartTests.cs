@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
@@ -38,8 +39,23 @@ namespace OctaneRenderPlugin.Tests
             Assert.Same(form, m_AddIn.OpenSetup());
             Assert.Equal(new Point(150, 60), form.Location);
             Assert.Same(ViewManager.GetDefaultSceneRenderTargetNode(), form.settingsTreeView.Nodes[0].Tag);
-            Assert.True(form.AccountActivated);
             Assert.StartsWith(OctaneWrapper.GetDeviceName(0), form.m_CudaDeviceLabels[0].Text);
+        }
+
+        [Fact]
+        public void TheTabsBehindTheActivationCheckBounceToActivationWhileTheRendererRefuses()
+        {
+            SetupForm form = m_AddIn.OpenSetup();
+            var shown = new List<object>();
+            m_AddIn.Answers.Enqueue(f => { shown.Add(MessageText(f)); f.Close(); });
+            form.SelectMaterialTab();
+            Assert.Equal(new object[] { "Activate the plugin to access this Tab." }, shown);
+            Assert.Equal("activationTabPage", form.tabControl1.SelectedTab.Name);
+
+            m_AddIn.Answers.Enqueue(f => { shown.Add(f.Text); f.Close(); });
+            Find<Button>(form, "activateButton").PerformClick();
+            Assert.Equal("Activation refused", shown[1]);
+            Assert.False(form.AccountActivated);
         }
 
         [Fact]
@@ -187,12 +203,34 @@ namespace OctaneRenderPlugin.Tests
         public void CudaApplySendsTheTicksToTheDeviceAndResetTicksItAgain()
         {
             SetupForm form = m_AddIn.OpenSetup();
+            form.AccountActivated = true;   // the Cuda Devices tab is behind the renderer's activation check
             form.m_CudaCheckBoxes[0].Checked = false;
             RenderManager.MenuCommand_ApplyCudaDevices();
             Assert.False(OctaneWrapper.GetDeviceRenderActivity(0));
 
             RenderManager.MenuCommand_ResetCudaDevices();
             Assert.True(form.m_CudaCheckBoxes[0].Checked);
+        }
+
+        [Fact]
+        public void OutOfCoreApplyKeepsTheCurrentLimitAndHeadroomForBoxesThatHoldNoNumber()
+        {
+            SetupForm form = m_AddIn.OpenSetup();
+            form.AccountActivated = true;   // the Cuda Devices tab is behind the renderer's activation check
+            form.tabControl1.SelectedTab = Find<TabPage>(form, "cudaDevicesTabPage");
+            Find<CheckBox>(form, "outOfCoreEnabledCheckBox").Checked = true;
+            TextBox limit = Find<TextBox>(form, "outOfCoreLimitTextBox"), headroom = Find<TextBox>(form, "outOfCoreHeadroomTextBox");
+            Button apply = Find<Button>(form, "applyOutOfCoreSettingsButton");
+            limit.Text = "6";
+            headroom.Text = "512";
+            apply.PerformClick();
+            limit.Text = "abc";
+            headroom.Text = "";
+            apply.PerformClick();
+
+            var usage = new OutOfCoreMemoryUsage();
+            OctaneWrapper.GetOutOfCoreMemoryUsage(ref usage);
+            Assert.Equal(new[] { 6UL << 30, 512UL << 20 }, new[] { usage.maxOutOfCore, OctaneWrapper.GetOutOfCoreGpuHeadroom() });
         }
 
         [Fact]

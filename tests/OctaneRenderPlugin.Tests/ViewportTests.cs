@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 using static OctaneRenderPlugin.Tests.AddIn;
@@ -40,6 +41,11 @@ namespace OctaneRenderPlugin.Tests
 
         static Float4 CameraPin(string pinName) => RenderTarget("camera", pinName).m_NodeValueFloat4;
 
+        [DllImport("OctaneWrapper", EntryPoint = "GetLogStr")]
+        static extern IntPtr GetLogStr();
+
+        static string RendererLog() => Marshal.PtrToStringAnsi(GetLogStr());
+
         [Fact]
         public void OpenViewportShowsTheRenderAndTheLoadedModelsStatistics()
         {
@@ -62,9 +68,12 @@ namespace OctaneRenderPlugin.Tests
             IntPtr renderTarget = RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode;
             OctaneWrapper.SetPinNodeByPinName(renderTarget, "mesh", IntPtr.Zero);
 
+            bool buttonsBack = false;
+            m_AddIn.Answers.Enqueue(f => { buttonsBack = setupForm.SettingsOpenViewportButton.Visible && (string)MessageText(f) == "Load cancelled."; f.Close(); });
             status.TextChanged += clickCancel;
             setupForm.SettingsOpenViewportButton.PerformClick();
             status.TextChanged -= clickCancel;
+            Assert.True(buttonsBack);
             Assert.Equal(IntPtr.Zero, OctaneWrapper.GetPinNodeByName(renderTarget, "mesh"));
             Assert.True(setupForm.SettingsOpenViewportButton.Visible);
             Assert.False(cancel.Visible);
@@ -89,7 +98,7 @@ namespace OctaneRenderPlugin.Tests
         }
 
         [Fact]
-        public void RenderPassComboListsTheEnabledPassesAndKeepsTheChosenOne()
+        public void RenderPassComboListsTheEnabledPassesAndHandsTheChosenOneToTheRenderer()
         {
             SetupForm setupForm = Setup;
             Node passes = RenderTarget("renderPasses");
@@ -104,6 +113,7 @@ namespace OctaneRenderPlugin.Tests
                 enable("diffuse", true);
                 Assert.Equal(new object[] { "beauty", "diffuse" }, combo.Items.Cast<object>());
                 combo.SelectedItem = "diffuse";
+                Assert.EndsWith("Image asked for render pass \"diffuse\"\n", RendererLog());
                 enable("beauty", false);
                 Assert.Equal(new object[] { "diffuse" }, combo.Items.Cast<object>());
                 enable("beauty", true);
