@@ -29,10 +29,10 @@ namespace OctaneRenderPlugin
             buttonData.ToolTip = "Opens the render setup window.";
             panel.AddItem(buttonData);
 
-            application.Idling += OnIdling;
-            application.ViewActivated += OnViewActivated;
-            application.ControlledApplication.DocumentOpened += OnDocumentOpened;
-            application.ControlledApplication.DocumentSaving += OnDocumentSaving;
+            application.Idling += new EventHandler<IdlingEventArgs>(OnIdling);
+            application.ViewActivated += new EventHandler<ViewActivatedEventArgs>(OnViewActivated);
+            application.ControlledApplication.DocumentOpened += new EventHandler<DocumentOpenedEventArgs>(OnDocumentOpened);
+            application.ControlledApplication.DocumentSaving += new EventHandler<DocumentSavingEventArgs>(OnDocumentSaving);
             return Result.Succeeded;
         }
 

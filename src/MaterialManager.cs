@@ -133,7 +133,7 @@ namespace OctaneRenderPlugin
             m_NodeEditGroupBox = groupBox;
         }
 
-        // ---- conversion from the host material
+        #region Conversion from the host material
 
         static IntPtr ConvertMaterial(Material material)
         {
@@ -220,8 +220,9 @@ namespace OctaneRenderPlugin
             OctaneWrapper.SetStringAttribute(image, "filename", folder + file);
             SetPinValue(OctaneWrapper.GetPinNodeByName(image, "transform"), "scale", OctaneNodeType.NODETYPE_FLOAT, scale);
         }
+        #endregion
 
-        // ---- replacing the shown material
+        #region Replacing the shown material
 
         static Node GetRootNode()
         {
@@ -279,8 +280,9 @@ namespace OctaneRenderPlugin
         {
             return GetFolder(Node.defaultsFolder) + "\\" + Node.CleanseFileName(node.m_PinName) + extension;
         }
+        #endregion
 
-        // ---- menu commands
+        #region Menu commands
 
         public static void MenuCommand_Copy()
         {
@@ -484,45 +486,61 @@ namespace OctaneRenderPlugin
         {
             public int m_Id;
             public string m_Name;
-            public DbItem(int id, string name) { m_Id = id; m_Name = name; }
-            public override string ToString() { return m_Name; }
+
+            public DbItem(int id, string name)
+            {
+                m_Id = id;
+                m_Name = name;
+            }
+
+            public override string ToString()
+            {
+                return m_Name;
+            }
         }
 
         // A small browser: the categories on the left, the chosen category's materials on the right.
-        static int ChooseLiveDbMaterial()
+        class LiveDbForm : Form
         {
-            Form form = new Form();
-            form.Text = "LiveDB Materials";
-            form.FormBorderStyle = FormBorderStyle.FixedDialog;
-            form.MinimizeBox = false;
-            form.MaximizeBox = false;
-            form.StartPosition = FormStartPosition.CenterParent;
-            form.ClientSize = new System.Drawing.Size(500, 350);
-            ListBox categoryList = new ListBox();
-            categoryList.SetBounds(10, 10, 235, 295);
-            ListBox materialList = new ListBox();
-            materialList.SetBounds(255, 10, 235, 295);
+            public ListBox categoryList = new ListBox();
+            public ListBox materialList = new ListBox();
             Button loadButton = new Button();
-            loadButton.Text = "Load";
-            loadButton.SetBounds(330, 315, 75, 25);
-            loadButton.DialogResult = DialogResult.OK;
-            loadButton.Enabled = false;
-            Button cancelButton = new Button();
-            cancelButton.Text = "Cancel";
-            cancelButton.SetBounds(415, 315, 75, 25);
-            cancelButton.DialogResult = DialogResult.Cancel;
-            form.Controls.AddRange(new Control[] { categoryList, materialList, loadButton, cancelButton });
-            form.AcceptButton = loadButton;
-            form.CancelButton = cancelButton;
 
-            int numCategories = OctaneWrapper.GetLiveDbCategoryCount();
-            for (int i = 0; i < numCategories; i++)
+            public LiveDbForm()
             {
-                OctaneDbCategory category = new OctaneDbCategory();
-                OctaneWrapper.GetLiveDbCategory(i, ref category);
-                categoryList.Items.Add(new DbItem(category.mID, category.mName));
+                Text = "LiveDB Materials";
+                FormBorderStyle = FormBorderStyle.FixedDialog;
+                MinimizeBox = false;
+                MaximizeBox = false;
+                StartPosition = FormStartPosition.CenterParent;
+                ClientSize = new System.Drawing.Size(500, 350);
+                categoryList.SetBounds(10, 10, 235, 295);
+                materialList.SetBounds(255, 10, 235, 295);
+                loadButton.Text = "Load";
+                loadButton.SetBounds(330, 315, 75, 25);
+                loadButton.DialogResult = DialogResult.OK;
+                loadButton.Enabled = false;
+                Button cancelButton = new Button();
+                cancelButton.Text = "Cancel";
+                cancelButton.SetBounds(415, 315, 75, 25);
+                cancelButton.DialogResult = DialogResult.Cancel;
+                Controls.AddRange(new Control[] { categoryList, materialList, loadButton, cancelButton });
+                AcceptButton = loadButton;
+                CancelButton = cancelButton;
+
+                int numCategories = OctaneWrapper.GetLiveDbCategoryCount();
+                for (int i = 0; i < numCategories; i++)
+                {
+                    OctaneDbCategory category = new OctaneDbCategory();
+                    OctaneWrapper.GetLiveDbCategory(i, ref category);
+                    categoryList.Items.Add(new DbItem(category.mID, category.mName));
+                }
+                categoryList.SelectedIndexChanged += new System.EventHandler(this.categoryList_SelectedIndexChanged);
+                materialList.SelectedIndexChanged += new System.EventHandler(this.materialList_SelectedIndexChanged);
+                materialList.DoubleClick += new System.EventHandler(this.materialList_DoubleClick);
             }
-            categoryList.SelectedIndexChanged += (sender, e) =>
+
+            private void categoryList_SelectedIndexChanged(object sender, EventArgs e)
             {
                 materialList.Items.Clear();
                 if (categoryList.SelectedItem == null)
@@ -535,13 +553,27 @@ namespace OctaneRenderPlugin
                     OctaneWrapper.GetLiveDbMaterial(categoryId, i, ref dbMaterial);
                     materialList.Items.Add(new DbItem(dbMaterial.mID, dbMaterial.mName));
                 }
-            };
-            materialList.SelectedIndexChanged += (sender, e) => loadButton.Enabled = materialList.SelectedItem != null;
-            materialList.DoubleClick += (sender, e) => { if (materialList.SelectedItem != null) form.DialogResult = DialogResult.OK; };
+            }
 
-            if (form.ShowDialog() == DialogResult.OK && materialList.SelectedItem != null)
-                return ((DbItem)materialList.SelectedItem).m_Id;
+            private void materialList_SelectedIndexChanged(object sender, EventArgs e)
+            {
+                loadButton.Enabled = materialList.SelectedItem != null;
+            }
+
+            private void materialList_DoubleClick(object sender, EventArgs e)
+            {
+                if (materialList.SelectedItem != null)
+                    DialogResult = DialogResult.OK;
+            }
+        }
+
+        static int ChooseLiveDbMaterial()
+        {
+            LiveDbForm form = new LiveDbForm();
+            if (form.ShowDialog() == DialogResult.OK && form.materialList.SelectedItem != null)
+                return ((DbItem)form.materialList.SelectedItem).m_Id;
             return -1;
         }
+        #endregion
     }
 }

@@ -124,10 +124,8 @@ namespace OctaneRenderPlugin
         NODETYPE_BOOL = 3,
         NODETYPE_MESH = 4,
         NODETYPE_GEOMETRY_SCATTER = 5,
-        NT_GEO_GROUP = 6,
         NODETYPE_FLOAT2 = 7,
         NODETYPE_FLOAT3 = 8,
-        NT_GEO_TRANSFORM = 9,
         NODETYPE_INT2 = 10,
         NT_OBJECTLAYER_MAP = 11,
         NODETYPE_INT2RESOLUTION = 12,
@@ -145,10 +143,7 @@ namespace OctaneRenderPlugin
         NODETYPE_TEXTURE_IMAGE = 24,
         NODETYPE_TEXTURE_ALPHAIMAGE = 25,
         NODETYPE_TEXTURE_FLOATIMAGE = 26,
-        NT_EMIS_BLACKBODY = 27,
         NT_EMIS_TEXTURE = 28,
-        NT_MED_ABSORPTION = 29,
-        NT_MED_SCATTERING = 30,
         NODETYPE_DISPLACEMENT = 31,
         NODETYPE_DAYLIGHTENVIRONMENT = 32,
         NT_ENV_DOME = 32,
@@ -160,18 +155,9 @@ namespace OctaneRenderPlugin
         NODETYPE_PATHTRACINGKERNEL = 38,
         NODETYPE_INFOCHANNELKERNEL = 39,
         NT_TRANSFORM_VALUE = 40,
-        NT_TRANSFORM_3D = 41,
         NT_PROJ_BOX = 42,
-        NT_PROJ_UVW = 43,
-        NT_PROJ_SPHERICAL = 44,
-        NT_FILM_SETTINGS = 45,
         NT_RENDER_PASSES = 46,
         NT_ANIMATION_SETTINGS = 47,
-        NT_TEX_NOISE = 48,
-        NT_TEX_CHECKS = 49,
-        NT_TEX_INVERT = 50,
-        NT_TEX_MULTIPLY = 51,
-        NT_TEX_MIX = 52,
         NODETYPE_FLOAT3DAYLIGHTSYSTEM = 53,
         NODETYPE_EMISSION_NULL = 54,
         NODETYPE_CAMERARESPONSEDIST = 55,
@@ -185,15 +171,8 @@ namespace OctaneRenderPlugin
     /// </summary>
     public enum NodeType
     {
-        NT_FLOAT = 1,
-        NT_GEO_MESH = 4,
-        NT_GEO_SCATTER = 5,
         NT_GEO_GROUP = 6,
-        NT_GEO_TRANSFORM = 9,
-        NT_DIFFUSE_MAT = 17,
-        NT_ENV_DAYLIGHT = 32,
-        NT_TRANSFORM_VALUE = 40,
-        NT_RENDER_TARGET = 56
+        NT_DIFFUSE_MAT = 17
     }
 
     public static class OctaneConstants

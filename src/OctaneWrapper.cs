@@ -96,7 +96,7 @@ namespace OctaneRenderPlugin
             { 105, "Gamma 2.2" }
         };
 
-        // ---- start, licence, version
+        #region Start, licence, version
 
         [DllImport(Dll)]
         [return: MarshalAs(UnmanagedType.I1)]
@@ -115,14 +115,20 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll, EntryPoint = "GetActivationStatusStr")]
         private static extern IntPtr GetActivationStatusStrPtr();
-        public static string GetActivationStatusStr() { return Marshal.PtrToStringAnsi(GetActivationStatusStrPtr()); }
+        public static string GetActivationStatusStr()
+        {
+            return Marshal.PtrToStringAnsi(GetActivationStatusStrPtr());
+        }
+        #endregion
 
-        // ---- nodes and pins
+        #region Nodes and pins
 
         [DllImport(Dll)]
         public static extern IntPtr CreateNode(int type);
-        public static IntPtr CreateNode(OctaneNodeType type) { return CreateNode((int)type); }
-
+        public static IntPtr CreateNode(OctaneNodeType type)
+        {
+            return CreateNode((int)type);
+        }
         [DllImport(Dll)]
         public static extern IntPtr CreateInternalNode(IntPtr parent, string pinName, int type);
 
@@ -143,8 +149,10 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll, EntryPoint = "GetPinName")]
         private static extern IntPtr GetPinNamePtr(IntPtr node, int pinIx);
-        public static string GetPinName(IntPtr node, int pinIx) { return Marshal.PtrToStringAnsi(GetPinNamePtr(node, pinIx)); }
-
+        public static string GetPinName(IntPtr node, int pinIx)
+        {
+            return Marshal.PtrToStringAnsi(GetPinNamePtr(node, pinIx));
+        }
         [DllImport(Dll)]
         public static extern IntPtr GetPinNode(IntPtr node, int pinIx);
 
@@ -163,34 +171,42 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll)]
         public static extern void SetPinNodeByPinNumber(IntPtr node, int pinIx, IntPtr child);
+        #endregion
 
-        // ---- params and attributes
+        #region Params and attributes
 
         [DllImport(Dll)]
         public static extern void GetFloat4Param(IntPtr node, uint paramIx, ref Float4 value);
 
         [DllImport(Dll, EntryPoint = "SetFloat4Param")]
         private static extern void SetFloat4ParamRef(IntPtr node, uint paramIx, ref Float4 value);
-        public static void SetFloat4Param(IntPtr node, uint paramIx, Float4 value) { SetFloat4ParamRef(node, paramIx, ref value); }
-
+        public static void SetFloat4Param(IntPtr node, uint paramIx, Float4 value)
+        {
+            SetFloat4ParamRef(node, paramIx, ref value);
+        }
         [DllImport(Dll)]
         public static extern void GetInt3Param(IntPtr node, uint paramIx, ref Int3 value);
 
         [DllImport(Dll, EntryPoint = "SetInt3Param")]
         private static extern void SetInt3ParamRef(IntPtr node, uint paramIx, ref Int3 value);
-        public static void SetInt3Param(IntPtr node, uint paramIx, Int3 value) { SetInt3ParamRef(node, paramIx, ref value); }
-
+        public static void SetInt3Param(IntPtr node, uint paramIx, Int3 value)
+        {
+            SetInt3ParamRef(node, paramIx, ref value);
+        }
         [DllImport(Dll)]
         public static extern void SetFloatArrayParam(IntPtr node, uint paramIx, ref float first, uint count);
 
         [DllImport(Dll, EntryPoint = "GetStringAttribute")]
         private static extern IntPtr GetStringAttributePtr(IntPtr node, string attr);
-        public static string GetStringAttribute(IntPtr node, string attr) { return Marshal.PtrToStringAnsi(GetStringAttributePtr(node, attr)); }
-
+        public static string GetStringAttribute(IntPtr node, string attr)
+        {
+            return Marshal.PtrToStringAnsi(GetStringAttributePtr(node, attr));
+        }
         [DllImport(Dll)]
         public static extern void SetStringAttribute(IntPtr node, string attr, string value);
+        #endregion
 
-        // ---- enum options of a pin, by node type
+        #region Enum options of a pin, by node type
 
         [DllImport(Dll)]
         public static extern int GetEnumNum(OctaneNodeType type, string pinName);
@@ -200,9 +216,13 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll, EntryPoint = "GetEnumLabel")]
         private static extern IntPtr GetEnumLabelPtr(OctaneNodeType type, string pinName, int optionIx);
-        public static string GetEnumLabel(OctaneNodeType type, string pinName, int optionIx) { return Marshal.PtrToStringAnsi(GetEnumLabelPtr(type, pinName, optionIx)); }
+        public static string GetEnumLabel(OctaneNodeType type, string pinName, int optionIx)
+        {
+            return Marshal.PtrToStringAnsi(GetEnumLabelPtr(type, pinName, optionIx));
+        }
+        #endregion
 
-        // ---- meshes
+        #region Meshes
 
         [DllImport(Dll)]
         public static extern IntPtr CreateObjectMesh();
@@ -242,8 +262,9 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll)]
         public static extern IntPtr LoadObjMesh(string objFile, int scaleUnit);
+        #endregion
 
-        // ---- rendering
+        #region Rendering
 
         [DllImport(Dll)]
         public static extern void SetRenderTargetNode(IntPtr renderTarget);
@@ -263,8 +284,9 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll)]
         public static extern void GetRenderImage([In, Out] byte[] bgra, int width, int height, string renderPass);
+        #endregion
 
-        // ---- node graph files and text
+        #region Node graph files and text
 
         [DllImport(Dll)]
         public static extern IntPtr LoadNodeFromFile(string file);
@@ -275,20 +297,25 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll, EntryPoint = "SaveNodeToString")]
         private static extern IntPtr SaveNodeToStringPtr(IntPtr node);
-        public static string SaveNodeToString(IntPtr node) { return Marshal.PtrToStringAnsi(SaveNodeToStringPtr(node)); }
-
+        public static string SaveNodeToString(IntPtr node)
+        {
+            return Marshal.PtrToStringAnsi(SaveNodeToStringPtr(node));
+        }
         [DllImport(Dll)]
         public static extern IntPtr LoadNodeFromString(string text);
 
         [DllImport(Dll)]
         public static extern IntPtr LoadCameraFromString(string text);
+        #endregion
 
-        // ---- material databases
+        #region Material databases
 
         [DllImport(Dll, EntryPoint = "GetLocalDbFolder")]
         private static extern IntPtr GetLocalDbFolderPtr();
-        public static string GetLocalDbFolder() { return Marshal.PtrToStringAnsi(GetLocalDbFolderPtr()); }
-
+        public static string GetLocalDbFolder()
+        {
+            return Marshal.PtrToStringAnsi(GetLocalDbFolderPtr());
+        }
         [DllImport(Dll)]
         public static extern int GetLiveDbCategoryCount();
 
@@ -303,16 +330,19 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll)]
         public static extern IntPtr DownloadLiveDbMaterial(int materialId, string textureFolder);
+        #endregion
 
-        // ---- devices
+        #region Devices
 
         [DllImport(Dll)]
         public static extern int GetDeviceCount();
 
         [DllImport(Dll, EntryPoint = "GetDeviceName")]
         private static extern IntPtr GetDeviceNamePtr(int device);
-        public static string GetDeviceName(int device) { return Marshal.PtrToStringAnsi(GetDeviceNamePtr(device)); }
-
+        public static string GetDeviceName(int device)
+        {
+            return Marshal.PtrToStringAnsi(GetDeviceNamePtr(device));
+        }
         [DllImport(Dll)]
         public static extern int GetDeviceComputeModel(int device);
 
@@ -335,8 +365,9 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll)]
         public static extern void SetRenderPriority(int priority);
+        #endregion
 
-        // ---- out-of-core memory (bytes)
+        #region Out-of-core memory (bytes)
 
         [DllImport(Dll)]
         [return: MarshalAs(UnmanagedType.I1)]
@@ -353,8 +384,9 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll)]
         public static extern void DisableOutOfCore();
+        #endregion
 
-        // ---- network and subscription status
+        #region Network and subscription status
 
         [DllImport(Dll)]
         public static extern void StartNetStatusListener();
@@ -364,13 +396,19 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll, EntryPoint = "GetNetworkRenderStatusStr")]
         private static extern IntPtr GetNetworkRenderStatusStrPtr();
-        public static string GetNetworkRenderStatusStr() { return Marshal.PtrToStringAnsi(GetNetworkRenderStatusStrPtr()); }
-
+        public static string GetNetworkRenderStatusStr()
+        {
+            return Marshal.PtrToStringAnsi(GetNetworkRenderStatusStrPtr());
+        }
         [DllImport(Dll, EntryPoint = "GetSubscriptionStatusStr")]
         private static extern IntPtr GetSubscriptionStatusStrPtr();
-        public static string GetSubscriptionStatusStr() { return Marshal.PtrToStringAnsi(GetSubscriptionStatusStrPtr()); }
+        public static string GetSubscriptionStatusStr()
+        {
+            return Marshal.PtrToStringAnsi(GetSubscriptionStatusStrPtr());
+        }
+        #endregion
 
-        // ---- the renderer's own windows (log, node graph, network preferences)
+        #region The renderer's own windows (log, node graph, network preferences)
 
         [DllImport(Dll)]
         public static extern void OpenLogWindow();
@@ -380,5 +418,6 @@ namespace OctaneRenderPlugin
 
         [DllImport(Dll)]
         public static extern void OpenOctaneNetworkPreferences();
+        #endregion
     }
 }

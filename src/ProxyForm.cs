@@ -73,14 +73,14 @@ namespace OctaneRenderPlugin
             ClientSize = new System.Drawing.Size(420, 250);
 
             isProxyCheckBox = new CheckBox() { Text = "Replace the element by a mesh file (proxy)", Location = new System.Drawing.Point(12, 12), AutoSize = true };
-            isProxyCheckBox.CheckedChanged += UpdateEnabledControls;
+            isProxyCheckBox.CheckedChanged += new System.EventHandler(this.UpdateEnabledControls);
             AddLabel("Mesh file:", 44);
             fileTextBox = new TextBox() { Location = new System.Drawing.Point(130, 41), Width = 240 };
             browseButton = new Button() { Text = "...", Location = new System.Drawing.Point(376, 40), Size = new System.Drawing.Size(32, 22) };
-            browseButton.Click += browseButton_Click;
+            browseButton.Click += new System.EventHandler(this.browseButton_Click);
 
             scaleAllAxisCheckBox = new CheckBox() { Text = "Scale all axes:", Location = new System.Drawing.Point(12, 72), AutoSize = true };
-            scaleAllAxisCheckBox.CheckedChanged += UpdateEnabledControls;
+            scaleAllAxisCheckBox.CheckedChanged += new System.EventHandler(this.UpdateEnabledControls);
             scaleUpDown = AddUpDown(130, 72, 0.001, 1000, 3);
             AddLabel("Scale X, Y, Z:", 104);
             xScaleUpDown = AddUpDown(130, 102, 0.001, 1000, 3);
@@ -95,9 +95,9 @@ namespace OctaneRenderPlugin
             scaleUnitComboBox.Items.AddRange(ScaleUnits);
 
             saveDefaultButton = new Button() { Text = "Save as Family Default", Location = new System.Drawing.Point(12, 210), Size = new System.Drawing.Size(150, 26) };
-            saveDefaultButton.Click += saveDefaultButton_Click;
+            saveDefaultButton.Click += new System.EventHandler(this.saveDefaultButton_Click);
             okButton = new Button() { Text = "OK", Location = new System.Drawing.Point(252, 210), Size = new System.Drawing.Size(75, 26) };
-            okButton.Click += okButton_Click;
+            okButton.Click += new System.EventHandler(this.okButton_Click);
             cancelButton = new Button() { Text = "Cancel", Location = new System.Drawing.Point(333, 210), Size = new System.Drawing.Size(75, 26), DialogResult = DialogResult.Cancel };
             AcceptButton = okButton;
             CancelButton = cancelButton;
@@ -105,7 +105,10 @@ namespace OctaneRenderPlugin
             Controls.AddRange(new Control[] { isProxyCheckBox, fileTextBox, browseButton, scaleAllAxisCheckBox, scaleUnitComboBox, saveDefaultButton, okButton, cancelButton });
         }
 
-        private void AddLabel(string text, int y) { Controls.Add(new Label() { Text = text, Location = new System.Drawing.Point(12, y), AutoSize = true }); }
+        private void AddLabel(string text, int y)
+        {
+            Controls.Add(new Label() { Text = text, Location = new System.Drawing.Point(12, y), AutoSize = true });
+        }
 
         private NumericUpDown AddUpDown(int x, int y, double minimum, double maximum, int decimalPlaces)
         {
@@ -114,7 +117,10 @@ namespace OctaneRenderPlugin
             return upDown;
         }
 
-        private static void SetValue(NumericUpDown upDown, double value) { upDown.Value = Math.Max(upDown.Minimum, Math.Min(upDown.Maximum, (decimal)value)); }
+        private static void SetValue(NumericUpDown upDown, double value)
+        {
+            upDown.Value = Math.Max(upDown.Minimum, Math.Min(upDown.Maximum, (decimal)value));
+        }
 
         private void UpdateEnabledControls(object sender, EventArgs e)
         {

@@ -64,7 +64,7 @@ namespace OctaneRenderPlugin
                 return;
             }
             m_SetupForm = new SetupForm();
-            m_SetupForm.FormClosed += SetupFormClosed;
+            m_SetupForm.FormClosed += new FormClosedEventHandler(SetupFormClosed);
             m_SetupForm.PopulateCudaDevices();
             m_SetupWindowOpen = true;
             ViewManager.RecreateTree();
@@ -79,13 +79,7 @@ namespace OctaneRenderPlugin
 
         public static void DisplayException(string where, Exception e)
         {
-            try
-            {
-                MessageBox.Show("Exception in " + where + " : " + e.Message, "Error");
-            }
-            catch (Exception)
-            {
-            }
+            MessageBox.Show("Exception in " + where + " : " + e.Message, "Error");
         }
 
         public static SetupForm GetSetupForm()

@@ -257,16 +257,22 @@ namespace OctaneRenderPlugin
                 float dx, dy, dz;
                 if (direction < 2)
                 {
-                    dx = fx; dy = fy; dz = fz;
+                    dx = fx;
+                    dy = fy;
+                    dz = fz;
                 }
                 else if (direction < 4)
                 {
                     // forward x up, with up = (0, 1, 0), points to the right
-                    dx = -fz; dy = 0; dz = fx;
+                    dx = -fz;
+                    dy = 0;
+                    dz = fx;
                 }
                 else
                 {
-                    dx = 0; dy = 1; dz = 0;
+                    dx = 0;
+                    dy = 1;
+                    dz = 0;
                 }
                 float length = (float)Math.Sqrt(dx * dx + dy * dy + dz * dz);
                 if (length == 0)

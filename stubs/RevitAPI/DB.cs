@@ -95,15 +95,14 @@ namespace Autodesk.Revit.DB
         internal List<ElementId> m_Selection = new List<ElementId>();
 
         // host-side: a new empty document; it joins application.Documents (the first one there is the active document)
-        public Document(ApiApplication application, string title, string pathName = "")
+        public Document(ApiApplication application, string title)
         {
             Application = application ?? throw new ArgumentNullException(nameof(application));
-            Title = title; PathName = pathName;
+            Title = title;
             application.Documents.Insert(this);
         }
         public ApiApplication Application { get; }
         public string Title { get; }
-        public string PathName { get; }
         public bool IsModifiable => m_Open != null;
         public Element GetElement(ElementId id) => id != null && m_ById.TryGetValue(id, out Element e) ? e : null;
         public View ActiveView // the setter is host-side
@@ -126,7 +125,6 @@ namespace Autodesk.Revit.DB
     {
         readonly List<Document> m_Docs = new List<Document>();
         public void Insert(Document document) { if (!m_Docs.Contains(document)) m_Docs.Add(document); } // host-side
-        public bool Erase(Document document) => m_Docs.Remove(document); // host-side
         public IEnumerator GetEnumerator() => m_Docs.ToList().GetEnumerator();
     }
 
@@ -342,7 +340,6 @@ namespace Autodesk.Revit.DB.Events
 {
     public class DocumentOpenedEventArgs : EventArgs { public DocumentOpenedEventArgs(Document document) { Document = document; } public Document Document { get; } }
     public class DocumentSavingEventArgs : EventArgs { public DocumentSavingEventArgs(Document document) { Document = document; } public Document Document { get; } }
-    public class DocumentClosingEventArgs : EventArgs { public DocumentClosingEventArgs(Document document) { Document = document; } public Document Document { get; } }
 }
 
 // Namespaces the add-in imports; each needs one public type.

@@ -47,11 +47,9 @@ namespace Autodesk.Revit.ApplicationServices
         public ControlledApplication(Application application) { m_App = application; } // host-side
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
         public event EventHandler<DocumentSavingEventArgs> DocumentSaving;
-        public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
         // host-side: raising the events (the sender is the application)
         public void RaiseDocumentOpened(Document document) => DocumentOpened?.Invoke(m_App, new DocumentOpenedEventArgs(document));
         public void RaiseDocumentSaving(Document document) => DocumentSaving?.Invoke(m_App, new DocumentSavingEventArgs(document));
-        public void RaiseDocumentClosing(Document document) => DocumentClosing?.Invoke(m_App, new DocumentClosingEventArgs(document));
     }
 }
 

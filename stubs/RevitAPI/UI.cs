@@ -51,7 +51,7 @@ namespace Autodesk.Revit.UI
         public event EventHandler<ViewActivatedEventArgs> ViewActivated;
         // host-side: raising the events (the sender is the UIApplication)
         public void RaiseIdling() => Idling?.Invoke(m_UiApp, new IdlingEventArgs());
-        public void RaiseViewActivated(View previous, View current) => ViewActivated?.Invoke(m_UiApp, new ViewActivatedEventArgs(current, previous, current.Document));
+        public void RaiseViewActivated() => ViewActivated?.Invoke(m_UiApp, new ViewActivatedEventArgs());
     }
 
     public class RibbonPanel
@@ -117,11 +117,5 @@ namespace Autodesk.Revit.UI.Selection
 namespace Autodesk.Revit.UI.Events
 {
     public class IdlingEventArgs : EventArgs { }
-    public class ViewActivatedEventArgs : EventArgs
-    {
-        public ViewActivatedEventArgs(View currentActiveView, View previousActiveView, Document document) { CurrentActiveView = currentActiveView; PreviousActiveView = previousActiveView; Document = document; } // host-side
-        public View CurrentActiveView { get; }
-        public View PreviousActiveView { get; }
-        public Document Document { get; }
-    }
+    public class ViewActivatedEventArgs : EventArgs { }
 }

@@ -88,7 +88,6 @@ namespace RevitHost
             FormClosing += (s, e) =>
             {
                 m_Timer.Stop();
-                Raise(() => m_UiCtl.ControlledApplication.RaiseDocumentClosing(m_Doc), "DocumentClosing");
                 foreach (var a in m_AddIns) Raise(() => a.OnShutdown(m_UiCtl), "OnShutdown");
             };
             SetStatus(null);
@@ -173,9 +172,8 @@ namespace RevitHost
         void ActivateView(View3D view)
         {
             if (m_Syncing || view == null || view == m_Doc.ActiveView) return;
-            View previous = m_Doc.ActiveView;
             m_Doc.ActiveView = view;
-            Raise(() => m_UiCtl.RaiseViewActivated(previous, view), "ViewActivated");
+            Raise(m_UiCtl.RaiseViewActivated, "ViewActivated");
             SetStatus("View activated");
         }
 
@@ -192,7 +190,6 @@ namespace RevitHost
 
         void Reopen()
         {
-            Raise(() => m_UiCtl.ControlledApplication.RaiseDocumentClosing(m_Doc), "DocumentClosing");
             Raise(() => m_UiCtl.ControlledApplication.RaiseDocumentOpened(m_Doc), "DocumentOpened");
             SetStatus("Reopened");
         }

@@ -13,13 +13,11 @@ namespace RevitHost
     {
         static double D(string s) => double.Parse(s, CultureInfo.InvariantCulture);
 
-        public static Document Load(string objPath) => Load(objPath, new ApiApplication());
-
         // Each "o" object becomes a family instance placed at the centre of its bounding box bottom, one mesh per "usemtl" group;
         // each MTL material a Material; then a perspective 3D view of the whole model (the active view) and the Project Browser view.
         public static Document Load(string objPath, ApiApplication application)
         {
-            var doc = new Document(application, Path.GetFileNameWithoutExtension(objPath), Path.GetFullPath(objPath));
+            var doc = new Document(application, Path.GetFileNameWithoutExtension(objPath));
             var materials = new Dictionary<string, Material>();
             var v = new List<XYZ>(); var vt = new List<UV>(); var vn = new List<XYZ>();
             var objects = new List<(string Name, List<(string Mtl, List<int[]> Faces)> Groups)>();

@@ -596,7 +596,6 @@ API void GetRenderImage(unsigned char* bgra, int w, int h, const char* pass) {
 
 // ---------------------------------------------------------------- devices, out-of-core, network, licence
 static bool g_devActive = true, g_devPriority = true, g_ooc = false, g_netListener = false;
-static int g_priority = 1;
 static uint64_t g_oocLimit = 4ull << 30, g_oocHeadroom = 300ull << 20;
 static std::string g_activation = "Not activated";
 
@@ -608,7 +607,7 @@ API bool GetDeviceUsesRenderPriority(int i) { LK; return i == 0 && g_devPriority
 API void SetDeviceRenderActivity(int i, bool a) { LK; if (i == 0) { g_devActive = a; logLine(std::string("Device 0 render activity ") + (a ? "on" : "off")); } }
 API void SetDeviceUsesRenderPriority(int i, bool u) { LK; if (i == 0) { g_devPriority = u; logLine(std::string("Device 0 render priority ") + (u ? "on" : "off")); } }
 API void ResetDevices() { LK; g_devActive = g_devPriority = true; logLine("Devices reset"); }
-API void SetRenderPriority(int p) { LK; g_priority = p; logLine("Render priority " + std::to_string(p)); }
+API void SetRenderPriority(int p) { LK; logLine("Render priority " + std::to_string(p)); }
 API bool GetOutOfCoreEnabled() { LK; return g_ooc; }
 API uint64_t GetOutOfCoreGpuHeadroom() { LK; return g_oocHeadroom; }
 API void SetOutOfCoreEnabled(uint64_t limit, uint64_t headroom) {

@@ -121,11 +121,10 @@ namespace OctaneRenderPlugin.Tests
             Setup.SetupFormTimerTickEvent(null, EventArgs.Empty);
         }
 
-        // The host saves the document, closes it and opens it again (the same one, in memory).
+        // The host saves the document and opens it again (the same one, in memory).
         public void SaveAndReopen()
         {
             Host.ControlledApplication.RaiseDocumentSaving(Document);
-            Host.ControlledApplication.RaiseDocumentClosing(Document);
             Host.ControlledApplication.RaiseDocumentOpened(Document);
         }
 
