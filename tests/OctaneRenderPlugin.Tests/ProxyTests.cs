@@ -120,9 +120,14 @@ namespace OctaneRenderPlugin.Tests
         }
 
         [Fact]
-        public void PurgeRefreshesTheSelectedProxysButtonAndSlotList()
+        public void ReopenAndPurgeRefreshTheSelectedChairsProxyButtonAndSlotList()
         {
             MakeProxy(m_Chairs[0], m_Obj);
+            m_AddIn.Host.ControlledApplication.RaiseDocumentSaving(m_AddIn.Document);
+            ProxyDialog(f => f.isProxyCheckBox.Checked = false);
+            m_AddIn.Host.ControlledApplication.RaiseDocumentOpened(m_AddIn.Document);   // the stored proxy comes back
+            Assert.Equal(IsProxy, m_Setup.proxyButton.Text);
+
             Application.thisApp.PurgeOctaneData();
             Assert.NotEqual(IsProxy, m_Setup.proxyButton.Text);
             Assert.DoesNotContain("chair_Fabric", SlotMaterials.Select(i => i.ToString()));
