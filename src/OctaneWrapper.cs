@@ -129,6 +129,7 @@ namespace OctaneRenderPlugin
         {
             return CreateNode((int)type);
         }
+
         [DllImport(Dll)]
         public static extern IntPtr CreateInternalNode(IntPtr parent, string pinName, int type);
 
@@ -153,6 +154,7 @@ namespace OctaneRenderPlugin
         {
             return Marshal.PtrToStringAnsi(GetPinNamePtr(node, pinIx));
         }
+
         [DllImport(Dll)]
         public static extern IntPtr GetPinNode(IntPtr node, int pinIx);
 
@@ -184,6 +186,7 @@ namespace OctaneRenderPlugin
         {
             SetFloat4ParamRef(node, paramIx, ref value);
         }
+
         [DllImport(Dll)]
         public static extern void GetInt3Param(IntPtr node, uint paramIx, ref Int3 value);
 
@@ -193,6 +196,7 @@ namespace OctaneRenderPlugin
         {
             SetInt3ParamRef(node, paramIx, ref value);
         }
+
         [DllImport(Dll)]
         public static extern void SetFloatArrayParam(IntPtr node, uint paramIx, ref float first, uint count);
 
@@ -202,6 +206,7 @@ namespace OctaneRenderPlugin
         {
             return Marshal.PtrToStringAnsi(GetStringAttributePtr(node, attr));
         }
+
         [DllImport(Dll)]
         public static extern void SetStringAttribute(IntPtr node, string attr, string value);
         #endregion
@@ -301,6 +306,7 @@ namespace OctaneRenderPlugin
         {
             return Marshal.PtrToStringAnsi(SaveNodeToStringPtr(node));
         }
+
         [DllImport(Dll)]
         public static extern IntPtr LoadNodeFromString(string text);
 
@@ -316,6 +322,7 @@ namespace OctaneRenderPlugin
         {
             return Marshal.PtrToStringAnsi(GetLocalDbFolderPtr());
         }
+
         [DllImport(Dll)]
         public static extern int GetLiveDbCategoryCount();
 
@@ -343,6 +350,7 @@ namespace OctaneRenderPlugin
         {
             return Marshal.PtrToStringAnsi(GetDeviceNamePtr(device));
         }
+
         [DllImport(Dll)]
         public static extern int GetDeviceComputeModel(int device);
 
@@ -400,6 +408,7 @@ namespace OctaneRenderPlugin
         {
             return Marshal.PtrToStringAnsi(GetNetworkRenderStatusStrPtr());
         }
+
         [DllImport(Dll, EntryPoint = "GetSubscriptionStatusStr")]
         private static extern IntPtr GetSubscriptionStatusStrPtr();
         public static string GetSubscriptionStatusStr()
