@@ -2864,9 +2864,9 @@ namespace OctaneRenderPlugin
                             }
                             else if(newNode.m_NodeValueString.Length > 0)
                             {
-                                // A filename with no backslash is taken as relative to the user's
-                                // Favourites folder under the configuration path.
-                                if(!newNode.m_NodeValueString.Contains(@"\"))
+                                // A filename with no backslash that is not a rooted path is taken as
+                                // relative to the user's Favourites folder under the configuration path.
+                                if(!newNode.m_NodeValueString.Contains(@"\") && !Path.IsPathRooted(newNode.m_NodeValueString))
                                 { // relative path construct
                                     newNode.m_NodeValueString = Environment.GetFolderPath(UiManager.GetConfiguration().GetConfigurationPath()) + @"\OctaneRender for Revit\Favourites\" + newNode.m_NodeValueString;
                                 }

@@ -47,11 +47,17 @@ namespace OctaneRenderPlugin.Tests
         {
             ChangeAll();
             Node oldFov = Fov();
+            m_AddIn.OpenSetup();
+            string image = m_AddIn.WriteFile("night.png", "");
+            m_AddIn.AnswerFileDialog(image);
+            RenderManager.MenuCommand_LoadBackgroundImage();
+            ViewManager.MenuCommand_SaveToView();   // the view's copy is read back from the serialized tree
 
             m_AddIn.SaveAndReopen();
 
             Assert.NotSame(oldFov, Fov());
             Assert.Equal(70, Fov().m_NodeValueFloat4.x);
+            Assert.Equal(image, RenderTarget("cameraEnvironment", "texture").m_NodeValueString);
             Assert.Equal(0.2f, WalnutColour().m_NodeValueFloat4.y, 3);
             Assert.Equal(m_Obj, ProxyManager.m_Proxys[m_Chair].m_ObjFilename);
             Assert.Equal(2, ProxyManager.m_Proxys[m_Chair].m_XScale);
