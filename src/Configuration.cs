@@ -1,5 +1,8 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Windows.Forms;
@@ -8,7 +11,8 @@ namespace OctaneRenderPlugin
 {
     /// <summary>
     /// Finds the configuration folder, loads config.xml into m_ConfigurationData, and writes the
-    /// result straight back to disk on every construction.
+    /// result straight back to disk on every construction, unless the file fails to load and the
+    /// user chooses to keep it.
     /// </summary>
     public class Configuration
     {
@@ -92,6 +96,11 @@ namespace OctaneRenderPlugin
                         }
                         //load defaults and keep going
                         m_ConfigurationData = new ConfigurationData();
+                        // Answering No keeps the file as it is: the defaults are not written over it.
+                        if (result != DialogResult.Yes)
+                        {
+                            return;
+                        }
                     }
                 }
                 catch (Exception)
@@ -102,8 +111,8 @@ namespace OctaneRenderPlugin
                 }
             }
 
-            // On a first run this creates the file. After a failed read it writes the defaults
-            // over whatever is left.
+            // On a first run this creates the file. After a failed read that the user chose to
+            // recreate, it writes the defaults.
             SaveSettings();
         }
 
@@ -200,7 +209,18 @@ namespace OctaneRenderPlugin
         public int RefreshRate { get => refreshRate; set => refreshRate = value; }
 
         public String OctaneLiveUserId { get => octaneLiveUserId; set => octaneLiveUserId = value; }
+        /// <summary>
+        /// The file holds the password only encrypted for the current user, as
+        /// OctaneLivePasswordProtected.
+        /// </summary>
+        [XmlIgnore]
         public String OctaneLivePassword { get => octaneLivePassword; set => octaneLivePassword = value; }
+        [Browsable(false)]
+        public String OctaneLivePasswordProtected
+        {
+            get => Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(octaneLivePassword), null, DataProtectionScope.CurrentUser));
+            set => octaneLivePassword = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser));
+        }
 
         public bool ProgressiveSaveEnabled { get => progressiveSaveEnabled; set => progressiveSaveEnabled = value; }
         public String ProgressiveSaveOutputFolder { get => progressiveSaveOutputFolder; set => progressiveSaveOutputFolder = value; }

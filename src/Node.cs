@@ -1305,12 +1305,12 @@ namespace OctaneRenderPlugin
 
         private void ImageButton_Click(object sender, EventArgs e)
         {
-            // Choosing a file replaces a packaged texture, so the package name is cleared first.
+            // Choosing a file replaces a packaged texture; LoadImageFileWithDialog clears the
+            // package name once a file is chosen.
             if (m_Package != "")
             {
                 if (MessageBox.Show("This texture is in an ORBX package.  Do you want to replace it with a texture from your file system?", "Warning", MessageBoxButtons.YesNo) == DialogResult.Yes) 
                 {
-                    m_Package = "";
                     LoadImageFileWithDialog();
                 }
             }
@@ -1484,6 +1484,18 @@ namespace OctaneRenderPlugin
                 else if (m_PinName == "stereoMode")
                 {
                     foreach (var item in StereoModes)
+                    {
+                        if (item.Value == (string)m_NodeEditCtrl_ListIntComboBox.SelectedItem) index = item.Key;
+                    }
+                    if (index == -1)
+                    {
+                        MessageBox.Show("Error in m_NodeEditCtrl_ListIntComboBox - string not found.", "Error");
+                        return;
+                    }
+                }
+                else if (m_PinName == "cameramode")
+                {
+                    foreach (var item in CameraModes)
                     {
                         if (item.Value == (string)m_NodeEditCtrl_ListIntComboBox.SelectedItem) index = item.Key;
                     }
@@ -2207,7 +2219,8 @@ namespace OctaneRenderPlugin
                     m_NodeEditCtrl_ColorButton.TabIndex = 0;
                     m_NodeEditCtrl_ColorButton.Text = "Click to Select";
                     Float4 val = ConvertLinearToRgb(m_NodeValueFloat4);
-                    m_NodeEditCtrl_ColorButton.BackColor = Color.FromArgb((int)(val.x * 255), (int)(val.y * 255), (int)(val.z * 255));
+                    // The button shows the colour clamped to 0..1, as the picker does.
+                    m_NodeEditCtrl_ColorButton.BackColor = Color.FromArgb((int)(Math.Min(Math.Max(val.x, 0), 1) * 255), (int)(Math.Min(Math.Max(val.y, 0), 1) * 255), (int)(Math.Min(Math.Max(val.z, 0), 1) * 255));
                     m_NodeEditCtrl_ColorButton.Click += new EventHandler(ColorButton_Click);
                     groupBox.Controls.Add(m_NodeEditCtrl_ColorButton);
                     break;
@@ -2350,6 +2363,7 @@ namespace OctaneRenderPlugin
                             m_PinName == "stereoOutput" ||
                             m_PinName == "stereoMode" ||
                             m_PinName == "GI_mode" ||
+                            m_PinName == "cameramode" ||
                             m_PinName == "shutterAlignment"))
                         {
                             m_NodeEditCtrl_ListIntComboBox.SelectedIndex = m_NodeValueInt3.x;
@@ -2632,10 +2646,11 @@ namespace OctaneRenderPlugin
             nsArray.NodeSerializerList = new List<NodeSerializer>();
             CreateNodeSerializerArray(nsArray);
             string p = fileName;
-            Stream streamWrite = File.Open(p, FileMode.Create);
-            XmlSerializer serial = new XmlSerializer(nsArray.GetType());
-            serial.Serialize(streamWrite, nsArray);
-            streamWrite.Close();
+            using (Stream streamWrite = File.Open(p, FileMode.Create))
+            {
+                XmlSerializer serial = new XmlSerializer(nsArray.GetType());
+                serial.Serialize(streamWrite, nsArray);
+            }
         }
 
         public class NodeSerializerArrayContainer
@@ -2654,7 +2669,16 @@ namespace OctaneRenderPlugin
             // fetch external entities.
             XmlReaderSettings readerSettings = new XmlReaderSettings() { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
             XmlReader xmlReader = XmlReader.Create(streamRead, readerSettings);
-            container = serial.Deserialize(xmlReader) as NodeSerializerArrayContainer;
+            // The file is closed also when it fails to deserialize.
+            try
+            {
+                container = serial.Deserialize(xmlReader) as NodeSerializerArrayContainer;
+            }
+            finally
+            {
+                xmlReader.Close();
+                streamRead.Close();
+            }
 
             Node rootNode = null;
             // The first entry becomes the root. Every later entry is attached by its parent
@@ -2672,7 +2696,6 @@ namespace OctaneRenderPlugin
                 }
             }
 
-            streamRead.Close();
             return rootNode;
         }
 
@@ -3213,11 +3236,8 @@ namespace OctaneRenderPlugin
                     switch (newNode.m_OctaneApiNodeType)
                     {
                         case OctaneNodeType.NODETYPE_FLOAT:
-                        // The project loader reads float arrays for FLOAT2 and FLOAT3, and int
-                        // arrays for INT2, although CreateNodeSaveArray writes nothing for those
-                        // types. It reads three components even though four floats are stored.
-                        case OctaneNodeType.NODETYPE_FLOAT2:
-                        case OctaneNodeType.NODETYPE_FLOAT3:
+                        // The project loader reads three components even though four floats are
+                        // stored. FLOAT2, FLOAT3 and INT2 carry no value, as in CreateNodeSaveArray.
                         case OctaneNodeType.NODETYPE_FLOATTEXTURE:
                         case OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM:
                             IList<float> v1;
@@ -3227,7 +3247,6 @@ namespace OctaneRenderPlugin
                             newNode.m_NodeValueFloat4.z = v1[2];
                             break;
                         case OctaneNodeType.NODETYPE_INT:
-                        case OctaneNodeType.NODETYPE_INT2:
                         case OctaneNodeType.NODETYPE_BOOL:
                         case OctaneNodeType.NODETYPE_INT2RESOLUTION:
                             IList<int> v2;
@@ -3245,9 +3264,9 @@ namespace OctaneRenderPlugin
                             if (OctaneWrapper.GetOctaneVersion() >= 3000000 && newNode.m_PinName == "GI_mode")
                             {
                                 // On Octane 3.0 and later, saved GI_mode values 1 and 2 are
-                                // remapped to 0 when loading from project storage. The XML loader
-                                // maps the same values to 3.
-                                if (newNode.m_NodeValueInt3.x == 1 || newNode.m_NodeValueInt3.x == 2) newNode.m_NodeValueInt3.x = 0;
+                                // remapped to 3 when loading from project storage, as the XML
+                                // loader does.
+                                if (newNode.m_NodeValueInt3.x == 1 || newNode.m_NodeValueInt3.x == 2) newNode.m_NodeValueInt3.x = 3;
                             }
                             if (OctaneWrapper.GetOctaneVersion() >= 2220001)
                             {
@@ -3282,6 +3301,9 @@ namespace OctaneRenderPlugin
                         case OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE:
                             newNode.m_NodeValueString = nodeEntity.Get<string>("NodeValueString");
                             break;
+                        case OctaneNodeType.NODETYPE_FLOAT2:
+                        case OctaneNodeType.NODETYPE_FLOAT3:
+                        case OctaneNodeType.NODETYPE_INT2:
                         case OctaneNodeType.NODETYPE_TEXTURE_GAUSSIANSPECTRUM:
                             break;
 
@@ -3682,12 +3704,9 @@ namespace OctaneRenderPlugin
                         {
                             if (m_PinInfo.mMinValue == 0)
                             {
-                                // Int pins with a minimum of 0 use -50 as the log floor, not the
-                                // log(1e-6) ≈ -13.8 that SetSliderValue uses. A typed int and a
-                                // dragged int can therefore map to different slider positions.
-                                // Example: with max 1000, position 5000 gives exp((-50 + 6.91) /
-                                // 2) ≈ 4e-10, which truncates to 0.
-                                min = -50;
+                                // The same log(1e-6) floor as SetSliderValue, so a typed int and
+                                // a dragged int map to the same slider position.
+                                min = Math.Log(1e-6);
                             }
                             else
                             {
@@ -3729,6 +3748,8 @@ namespace OctaneRenderPlugin
 
                 if (of.ShowDialog() == DialogResult.OK)
                 {
+                    // A file from the file system is in no package.
+                    m_Package = "";
                     m_NodeValueString = of.FileName;
 
                     // Octane is only updated when a different file was chosen. The edit controls

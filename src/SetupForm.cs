@@ -353,9 +353,9 @@ namespace OctaneRenderPlugin {
 			UiManager.GetConfiguration().m_ConfigurationData.SetupY = this.Location.Y;
 			UiManager.GetConfiguration().SaveSettings();
 
-			// int.Parse throws on empty or non-integer text. The viewport close and the
-			// resolution-lock save below it then do not run.
-			HostManager.m_ShutterSpeed = int.Parse(UiManager.GetSetupForm().shutterSpeedTextBox.Text);
+			// Empty or non-integer text keeps the shutter speed the host has.
+			if (int.TryParse(UiManager.GetSetupForm().shutterSpeedTextBox.Text, out int shutterSpeed))
+				HostManager.m_ShutterSpeed = shutterSpeed;
 
 			if (UiManager.IsViewportOpen()) {
 				UiManager.GetViewportForm().Close();

@@ -63,10 +63,11 @@ namespace OctaneRenderPlugin
 
             IntPtr rendertargetNode = CreateDefaultRendertargetApiNode();
             m_DefaultRenderTargetNode = Node.CreateNodesFromOctaneApiNodes(rendertargetNode, "default rendertarget", null);
-            m_DefaultRenderTargetNode.m_ElementIndex = activeDocumentElement;
 
             if (m_DefaultRenderTargetNode == null)
                 System.Windows.Forms.MessageBox.Show("Exception in GetDefaultSceneRenderTargetNode - no rendertarget found");
+            else
+                m_DefaultRenderTargetNode.m_ElementIndex = activeDocumentElement;
 
             return m_DefaultRenderTargetNode;
         }
@@ -202,9 +203,15 @@ namespace OctaneRenderPlugin
                     directory += "\\rendertarget.xml";
                 }
 
-                // Remove the existing view entry or default node before loading, so the loaded
-                // tree replaces it instead of sitting next to it. If the file later fails to load,
-                // the old entry is already gone and null is returned.
+                Node viewNode = Node.LoadNodeTreeFromXmlFile(directory);
+                if (viewNode == null)
+                {
+                    return null;
+                }
+
+                // Remove the existing view entry or default node once the file has loaded, so the
+                // loaded tree replaces it instead of sitting next to it. If the file fails to load,
+                // the old entry stays and null is returned.
                 if (viewName != null)
                 {
                     if (overriddenViewNode != null)
@@ -214,12 +221,6 @@ namespace OctaneRenderPlugin
                 {
                     m_DefaultRenderTargetNode.DeleteThisAndAllChildNodes();
                     m_DefaultRenderTargetNode = null;
-                }
-
-                Node viewNode = Node.LoadNodeTreeFromXmlFile(directory);
-                if (viewNode == null)
-                {
-                    return null;
                 }
                 IntPtr materialNode = viewNode.m_OctaneApiNode;
 
@@ -403,6 +404,9 @@ namespace OctaneRenderPlugin
                 pinName = null;
             ElementIndex elementId = node.m_ElementIndex;
             Node obj = LoadNodesFromViewFile(pinName, elementId);
+            // A defaults file that fails to load leaves the current render target as it was.
+            if (obj == null)
+                return;
             RenderManager.SetCurrentRenderTarget(obj);
             
             RecreateTree();
@@ -447,6 +451,9 @@ namespace OctaneRenderPlugin
                 // does not share the index object of the node being replaced.
                 ElementIndex elementId = new ElementIndex(node.m_ElementIndex.m_ViewIndex);
                 Node obj = LoadNodesFromViewFile(pinName, elementId, openFileDialog.FileName);
+                // A file that fails to load leaves the current render target as it was.
+                if (obj == null)
+                    return;
                 RenderManager.SetCurrentRenderTarget(obj);
                 obj.SetChangedFlag();
                 RecreateTree();

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
+using WinApp = System.Windows.Forms.Application;
 
 namespace OctaneRenderPlugin.Tests
 {
@@ -36,9 +39,30 @@ namespace OctaneRenderPlugin.Tests
             Assert.Contains("<RefreshRate>200</RefreshRate>", File.ReadAllText(ConfigFile()));
 
             first.m_ConfigurationData.RefreshRate = 750;
+            first.m_ConfigurationData.OctaneLivePassword = "s3cret";
             first.SaveSettings();
 
-            Assert.Equal(750, new Configuration().m_ConfigurationData.RefreshRate);
+            Assert.DoesNotContain("s3cret", File.ReadAllText(ConfigFile()));
+            ConfigurationData read = new Configuration().m_ConfigurationData;
+            Assert.Equal(new object[] { 750, "s3cret" }, new object[] { read.RefreshRate, read.OctaneLivePassword });
+        }
+
+        [Fact]
+        public void AFileThatFailsToLoadIsKeptWhenTheUserDoesNotRecreateIt()
+        {
+            new Configuration();
+            File.WriteAllText(ConfigFile(), "<ConfigurationData><RefreshRate>750</Refre");
+            EventHandler answerNo = (s, e) => AddIn.All(WinApp.OpenForms.Cast<Form>().Last()).OfType<Button>().FirstOrDefault(b => b.Text == "No")?.PerformClick();
+            WinApp.Idle += answerNo;
+            try
+            {
+                Assert.Equal(200, new Configuration().m_ConfigurationData.RefreshRate);
+            }
+            finally
+            {
+                WinApp.Idle -= answerNo;
+            }
+            Assert.Equal("<ConfigurationData><RefreshRate>750</Refre", File.ReadAllText(ConfigFile()));
         }
 
         [Fact]

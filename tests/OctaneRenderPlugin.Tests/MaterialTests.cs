@@ -91,6 +91,27 @@ namespace OctaneRenderPlugin.Tests
         }
 
         [Fact]
+        public void APackagedTextureKeepsItsPackageUntilTheImageButtonChoosesAFile()
+        {
+            Node image = Child(Show("Walnut"), "diffuse");
+            string file = image.m_NodeValueString, chosen = m_AddIn.WriteFile("oak.png", "");
+            image.m_Package = "walnut.orbx";   // as loaded from an ORBX package
+            m_Setup.materialTreeView.SelectedNode = image.m_TreeNode;
+            Button imageButton = All(m_Setup.groupBoxMaterials).OfType<Button>().First(b => b.Text.Length > 0 && file.EndsWith(b.Text));
+            Action<Form> replace = f => All(f).OfType<Button>().First(b => b.Text == "Yes").PerformClick();
+
+            m_AddIn.Answers.Enqueue(replace);
+            m_AddIn.Answers.Enqueue(f => f.Close());   // the file dialog, cancelled
+            imageButton.PerformClick();
+            Assert.Equal(new[] { "walnut.orbx", file }, new[] { image.m_Package, image.m_NodeValueString });
+
+            m_AddIn.Answers.Enqueue(replace);
+            m_AddIn.AnswerFileDialog(chosen);
+            imageButton.PerformClick();
+            Assert.Equal(new[] { "", chosen }, new[] { image.m_Package, image.m_NodeValueString });
+        }
+
+        [Fact]
         public void PastedRootReplacesTheMaterialOnTheMesh()
         {
             Show("Glass Block");

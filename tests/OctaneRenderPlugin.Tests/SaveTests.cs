@@ -48,6 +48,8 @@ namespace OctaneRenderPlugin.Tests
             ChangeAll();
             Node oldFov = Fov();
             m_AddIn.OpenSetup();
+            Setup.settingsTreeView.SelectedNode = RenderTarget("camera", "lensShift").m_TreeNode;
+            SettingsBox.Controls.OfType<System.Windows.Forms.ComboBox>().First().SelectedItem = "Float2 Value";   // a type that carries no value
             string image = m_AddIn.WriteFile("night.png", "");
             m_AddIn.AnswerFileDialog(image);
             RenderManager.MenuCommand_LoadBackgroundImage();
@@ -58,6 +60,7 @@ namespace OctaneRenderPlugin.Tests
             Assert.NotSame(oldFov, Fov());
             Assert.Equal(70, Fov().m_NodeValueFloat4.x);
             Assert.Equal(image, RenderTarget("cameraEnvironment", "texture").m_NodeValueString);
+            Assert.Equal(OctaneNodeType.NODETYPE_FLOAT2, RenderTarget("camera", "lensShift").m_OctaneApiNodeType);
             Assert.Equal(0.2f, WalnutColour().m_NodeValueFloat4.y, 3);
             Assert.Equal(m_Obj, ProxyManager.m_Proxys[m_Chair].m_ObjFilename);
             Assert.Equal(2, ProxyManager.m_Proxys[m_Chair].m_XScale);

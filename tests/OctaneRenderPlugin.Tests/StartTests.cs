@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Xunit;
 using static OctaneRenderPlugin.Tests.AddIn;
+using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
 using View = Autodesk.Revit.DB.View;
 
@@ -72,6 +74,15 @@ namespace OctaneRenderPlugin.Tests
             Assert.Equal(25, HostManager.m_ShutterSpeed);
             ConfigurationData saved = new Configuration().m_ConfigurationData;
             Assert.Equal(new object[] { 210, 120, locked }, new object[] { saved.SetupX, saved.SetupY, saved.ResolutionLocked });
+
+            // a box with no number keeps the shutter speed, and the rest of the close still runs
+            form = m_AddIn.OpenSetup();
+            OpenViewport();
+            form.shutterSpeedTextBox.Text = "";
+            form.resolutionLockCheckBox.Checked = !locked;
+            form.Close();
+            Assert.Equal(new object[] { false, false, 25, !locked },
+                new object[] { UiManager.IsSetupWindowOpen(), UiManager.IsViewportOpen(), HostManager.m_ShutterSpeed, new Configuration().m_ConfigurationData.ResolutionLocked });
         }
 
         [Fact]
@@ -108,6 +119,42 @@ namespace OctaneRenderPlugin.Tests
 
             Assert.Equal(5.6, PinValue(camera, "fstop").x, 4);
             Assert.Equal("F-stop : 5.6", camera.GetChildNode("fstop").m_TreeNode.Text);
+        }
+
+        [Fact]
+        public void AColourOutsideZeroToOneGetsItsColourButton()
+        {
+            SetupForm form = m_AddIn.OpenSetup();
+            Node sky = RenderTarget("environment", "sky_color");
+            sky.m_NodeValueFloat4 = new Float4(4, 0.5f, -1, 0);
+            form.settingsTreeView.SelectedNode = sky.m_TreeNode;
+
+            Assert.Equal(Color.FromArgb(255, 187, 0), SettingsBox.Controls.OfType<Button>().Single().BackColor);
+        }
+
+        [Fact]
+        public void ExportThenImportBringTheRenderTargetBackAndAFileThatFailsToLoadChangesNothing()
+        {
+            m_AddIn.OpenSetup();
+            Node fov = RenderTarget("camera", "fov");
+            fov.m_NodeValueFloat4.x = 70;
+            fov.SetOctaneApiNodeValue();
+            string file = Path.Combine(m_AddIn.Home, "rendertarget.xml");
+            m_AddIn.AnswerFileDialog(file);
+            ViewManager.MenuCommand_Export();
+            fov.m_NodeValueFloat4.x = 40;
+            fov.SetOctaneApiNodeValue();
+            m_AddIn.AnswerFileDialog(file);
+            ViewManager.MenuCommand_Import();
+            Node imported = RenderManager.GetCurrentRenderTargetNode();
+            Assert.Equal(70, PinValue(imported.GetChildNode("camera"), "fov").x, 4);
+
+            m_AddIn.AnswerFileDialog(m_AddIn.WriteFile("broken.xml", "<NodeSerializerArrayContainer><NodeSer"));
+            m_AddIn.Answers.Enqueue(f => f.Close());   // the load's error message
+            ViewManager.MenuCommand_Import();
+            Assert.Same(imported, RenderManager.GetCurrentRenderTargetNode());
+            Assert.Same(imported, ViewManager.GetDefaultSceneRenderTargetNode());
+            Assert.Equal(70, RenderTarget("camera", "fov").m_NodeValueFloat4.x);
         }
 
         [Fact]
