@@ -143,6 +143,9 @@ namespace OctaneRenderPlugin
       OctaneWrapper.SetPolyUvwIndices(m_ObjectMesh, ref m_PolyUvwIndices[0], m_TriangleIndex * 3);
       OctaneWrapper.SetPolyMaterialIndices(m_ObjectMesh, ref m_PolyMaterialIndices[0], m_TriangleIndex);
       OctaneWrapper.SetMaterialNames(m_ObjectMesh, ref materialNames[0], _materials.Count);
+      // The renderer keeps its own copy of the names.
+      foreach (IntPtr materialName in materialNames)
+        System.Runtime.InteropServices.Marshal.FreeHGlobal(materialName);
       OctaneWrapper.Evaluate(m_ObjectMesh);
     }
     #endregion PackBuffers

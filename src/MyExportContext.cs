@@ -130,6 +130,7 @@ namespace OctaneRenderPlugin
         // the node, can be shifted into the shared buffers.
         int currentVertexIndex = m_VertexIndex;
         int currentNormalIndex = m_NormalIndex;
+        int currentPolygonIndex = m_PolygonIndex;
 
         #region Vertices
         foreach (XYZ a in node.GetPoints())
@@ -159,12 +160,15 @@ namespace OctaneRenderPlugin
         #region Normals
         foreach (XYZ a in node.GetNormals())
         {
-          // Normals go through the same feet-to-millimetre and axis conversion as positions, which
-          // scales them, so they are not unit length afterwards.
+          // Normals turn with the instance as the points do. They go through the same
+          // feet-to-millimetre and axis conversion as positions, which scales them, so they are
+          // not unit length afterwards.
+          XYZ b = currTransformation.OfVector(a);
+
           m_Normals[m_NormalIndex] = HostManager.ConvertAxis(
-            HostManager.ConvertFeetToMillimetres(a.X),
-            HostManager.ConvertFeetToMillimetres(a.Y),
-            HostManager.ConvertFeetToMillimetres(a.Z));
+            HostManager.ConvertFeetToMillimetres(b.X),
+            HostManager.ConvertFeetToMillimetres(b.Y),
+            HostManager.ConvertFeetToMillimetres(b.Z));
 
           m_NormalIndex++;
 
@@ -227,10 +231,10 @@ namespace OctaneRenderPlugin
           }
           else
           {
-            // Any other distribution points all corners at normal 0.
-            m_PolyNormalIndices[m_PolygonIndex * 3] = 0;
-            m_PolyNormalIndices[m_PolygonIndex * 3 + 1] = 0;
-            m_PolyNormalIndices[m_PolygonIndex * 3 + 2] = 0;
+            // One normal per facet: every corner points at its facet's normal in this mesh.
+            m_PolyNormalIndices[m_PolygonIndex * 3] = m_PolygonIndex - currentPolygonIndex + currentNormalIndex;
+            m_PolyNormalIndices[m_PolygonIndex * 3 + 1] = m_PolygonIndex - currentPolygonIndex + currentNormalIndex;
+            m_PolyNormalIndices[m_PolygonIndex * 3 + 2] = m_PolygonIndex - currentPolygonIndex + currentNormalIndex;
           }
 
           m_PolyUvwIndices[m_PolygonIndex * 3] = facet.V1 + currentVertexIndex;
@@ -292,6 +296,11 @@ namespace OctaneRenderPlugin
             }
           }
         }
+        else
+        {
+          // Geometry without a material takes index 0, the "Unknown" material.
+          m_CurrentMaterialIndex = 0;
+        }
       }
       catch (Exception e)
       {
@@ -348,6 +357,9 @@ namespace OctaneRenderPlugin
         OctaneWrapper.SetPolyUvwIndices(m_ObjectMesh, ref m_PolyUvwIndices[0], m_PolygonIndex * 3);
         OctaneWrapper.SetPolyMaterialIndices(m_ObjectMesh, ref m_PolyMaterialIndices[0], m_PolygonIndex);
         OctaneWrapper.SetMaterialNames(m_ObjectMesh, ref materialNames[0], _materials.Count);
+        // The renderer keeps its own copy of the names.
+        foreach (IntPtr materialName in materialNames)
+          System.Runtime.InteropServices.Marshal.FreeHGlobal(materialName);
       }
       catch (Exception e)
       {

@@ -3093,6 +3093,11 @@ namespace OctaneRenderPlugin
         {
             try
             {
+                // A project opened earlier in the session has already registered the schemas it
+                // holds: those are looked up, and only the missing ones are built.
+                m_NodeSaveSchema = m_NodeSaveSchema ?? Schema.Lookup(new Guid(0x6199620d, 0xab0f, 0x4304, 0xae, 0x04, 0x0c, 0xf4, 0x76, 0x5a, 0x9f, 0x03));
+                m_NodeDictionarySchema = m_NodeDictionarySchema ?? Schema.Lookup(new Guid(0x27D92530, 0x25C8, 0x49C1, 0x93, 0xDD, 0x36, 0x31, 0x4D, 0xEC, 0x8E, 0x73));
+                m_NodeDictionarySchemaV2 = m_NodeDictionarySchemaV2 ?? Schema.Lookup(new Guid(0xCF760D76, 0xB8F1, 0x48A6, 0xA5, 0x31, 0x1E, 0x14, 0x55, 0xF7, 0x3A, 0x57));
                 if (m_NodeSaveSchema == null)
                 {
                     // These GUIDs identify the stored schemas in existing projects. Changing one

@@ -113,7 +113,7 @@ namespace OctaneRenderPlugin {
         }
 
         public void ConnectMaterials() {
-            if (m_AbortLoad) return;
+            if (m_AbortLoad || m_ExportContext == null) return;
 
             // With no main mesh, no instanced families and no proxies there is nothing to attach,
             // so the render target's mesh pin is left alone.
@@ -163,8 +163,8 @@ namespace OctaneRenderPlugin {
                 pinNumber++;
             ProxyManager.LoadAllProxies();
             ProxyManager.ConnectAllProxiesToGeometryGroup(newGeometryGroup, pinNumber);
-            // The context is dropped once its mesh is linked, so a second call returns at the mesh
-            // checks instead of linking again.
+            // The context is dropped once its mesh is linked, so a second call returns at once
+            // instead of linking again.
             m_ExportContext = null;
 
         }
@@ -234,9 +234,10 @@ namespace OctaneRenderPlugin {
             if (e is Group) {
                 IList<ElementId> grpElemIds = (e as Group).GetMemberIds();
                 foreach (ElementId grpElemId in grpElemIds) {
-                    // Group members are walked with the identity transform, and the group itself
-                    // adds no geometry because the method returns after its members.
-                    ProcessElement(e.Document.GetElement(grpElemId), Transform.Identity);
+                    // Group members are walked with the group's own transform, the link's inside a
+                    // linked file, and the group itself adds no geometry because the method
+                    // returns after its members.
+                    ProcessElement(e.Document.GetElement(grpElemId), transform);
                     if (m_AbortLoad) break;
                 }
                 return;
@@ -411,9 +412,9 @@ namespace OctaneRenderPlugin {
 
                 }
             }
-            else {
-                // Only a mesh with its own material is added to the lookup; a fallback-material
-                // mesh keeps index 0.
+            if (objMatId.IntegerValue != -1) {
+                // A mesh with its own material, or in identify mode its fallback material, is
+                // added to the lookup; otherwise a fallback-material mesh keeps index 0.
                 matIndex = m_CurrentGeometryHolder._materials.AddMaterial(objMatId);
                 if (!m_IdentifyMaterialsOnly) {
                     if (!m_MeshMaterials.ContainsKey(objMatId))
@@ -568,6 +569,8 @@ namespace OctaneRenderPlugin {
                             lastMaterialId = new ElementId(-1);
                             m_FoundInvalidMaterial = true;
                         }
+                        // The first face takes the fallback as the later ones do.
+                        matId = lastMaterialId;
                     }
                 }
                 // A face that ends with id -1 keeps material index 0; in identify mode real ids

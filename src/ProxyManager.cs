@@ -259,6 +259,12 @@ namespace OctaneRenderPlugin
         {
             try
             {
+                // A project opened earlier in the session has already registered the schemas it
+                // holds: those are looked up, and only the missing ones are built.
+                m_ProxyItemSchema = m_ProxyItemSchema ?? Schema.Lookup(new Guid("A5A1FFF5-7A3A-42CF-8769-0796B05685EA"));
+                m_ProxyDictionarySchema = m_ProxyDictionarySchema ?? Schema.Lookup(new Guid("D92276AB-E173-4B99-966A-2C453472C56D"));
+                m_ProxyMaterialItemsSchema = m_ProxyMaterialItemsSchema ?? Schema.Lookup(new Guid("642509F2-E750-47AF-AD6A-5112391CED49"));
+                m_ProxyMaterialDictionarySchema = m_ProxyMaterialDictionarySchema ?? Schema.Lookup(new Guid("C1568B48-F5A4-4A52-B8E7-4387C9A635C8"));
                 if (m_ProxyItemSchema == null)
                 {
                     // create a Schema object for ProxyItem - this is the actual proxy information

@@ -61,7 +61,7 @@ namespace Autodesk.Revit.DB
         public XYZ BasisY { get; }
         public XYZ BasisZ { get; }
         public XYZ OfPoint(XYZ p) => Origin + OfVector(p);
-        internal XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
+        public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
         public Transform Multiply(Transform right) => new Transform(OfPoint(right.Origin), OfVector(right.BasisX), OfVector(right.BasisY), OfVector(right.BasisZ));
     }
 

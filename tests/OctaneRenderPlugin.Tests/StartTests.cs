@@ -93,6 +93,14 @@ namespace OctaneRenderPlugin.Tests
 
             Assert.Contains("Walnut", form.selectionMaterialsComboBox.Items.Cast<object>().Select(item => item.ToString()));
             Assert.Equal("Not a proxy", form.proxyButton.Text);
+
+            // a mesh and a one-face solid without their own material list their category's
+            Mesh triangle = new Mesh(new[] { XYZ.Zero, XYZ.BasisX, XYZ.BasisY }, new[] { 0, 1, 2 }, ElementId.InvalidElementId);
+            Category fabric = new Category("Furniture", m_AddIn.Named<Material>("Fabric").First()), concrete = new Category("Floors", m_AddIn.Named<Material>("Concrete").First());
+            ElementId stool = m_AddIn.Document.AddElement(new FamilyInstance("Stool", null, fabric, null) { LocalGeometry = { triangle } });
+            ElementId step = m_AddIn.Document.AddElement(new FamilyInstance("Step", null, concrete, null) { LocalGeometry = { new Solid(new Face[] { new PlanarFace(triangle, XYZ.Zero, XYZ.BasisX, XYZ.BasisY) }) } });
+            m_AddIn.Select(stool, step);
+            Assert.Equal(new[] { "", "Concrete", "Fabric" }, form.selectionMaterialsComboBox.Items.Cast<object>().Select(item => item.ToString()).OrderBy(name => name));
         }
 
         [Fact]
