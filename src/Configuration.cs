@@ -77,9 +77,7 @@ namespace OctaneRenderPlugin
                         // DTD processing is prohibited and there is no resolver, so the file
                         // cannot pull in external entities.
                         XmlReaderSettings readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-                        Object obj = xmlSerializer.Deserialize(XmlReader.Create(memoryStream, readerSettings));
-
-                        m_ConfigurationData = (ConfigurationData)obj;
+                        m_ConfigurationData = (ConfigurationData)xmlSerializer.Deserialize(XmlReader.Create(memoryStream, readerSettings));
                         inputFileStream.Close();
                     }
                     catch (Exception)

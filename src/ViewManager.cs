@@ -95,13 +95,13 @@ namespace OctaneRenderPlugin
             if (m_DefaultRenderTargetNode == null || m_DefaultRenderTargetNode.m_OctaneApiNode == IntPtr.Zero)
             {
                 IntPtr rendertargetNodeApi = OctaneWrapper.CreateNode(OctaneNodeType.NT_RENDER_TARGET);
-                IntPtr modelNode = OctaneWrapper.CreateNode(OctaneNodeType.NT_ENV_DOME);
+                IntPtr environmentNode = OctaneWrapper.CreateNode(OctaneNodeType.NT_ENV_DOME);
 
-                IntPtr typePin = OctaneWrapper.GetPinNodeByName(modelNode, "model");
+                IntPtr modelPin = OctaneWrapper.GetPinNodeByName(environmentNode, "model");
                 // Only the first component of the model pin is set. Here it is set to 1.
-                OctaneWrapper.SetInt3Param(typePin, 0, new Int3(1, 0, 0));
+                OctaneWrapper.SetInt3Param(modelPin, 0, new Int3(1, 0, 0));
 
-                OctaneWrapper.SetPinNodeByPinName(rendertargetNodeApi, "environment", modelNode);
+                OctaneWrapper.SetPinNodeByPinName(rendertargetNodeApi, "environment", environmentNode);
 
                 IntPtr cameraNode = OctaneWrapper.GetPinNodeByName(rendertargetNodeApi, "camera");
                 IntPtr fovNode = OctaneWrapper.GetPinNodeByName(cameraNode, "fov");
@@ -191,19 +191,19 @@ namespace OctaneRenderPlugin
                 {
                     overriddenViewNode = FindViewNode(viewName);
                 }
-                String directory = "";
+                String filePath = "";
                 if (fileName != null)
                 {
-                    directory = fileName;
+                    filePath = fileName;
                 }
                 else
                 {
-                    directory = System.Environment.GetFolderPath(UiManager.GetConfiguration().GetConfigurationPath());
-                    directory += "\\OctaneRender for Revit\\Defaults";
-                    directory += "\\rendertarget.xml";
+                    filePath = System.Environment.GetFolderPath(UiManager.GetConfiguration().GetConfigurationPath());
+                    filePath += "\\OctaneRender for Revit\\Defaults";
+                    filePath += "\\rendertarget.xml";
                 }
 
-                Node viewNode = Node.LoadNodeTreeFromXmlFile(directory);
+                Node viewNode = Node.LoadNodeTreeFromXmlFile(filePath);
                 if (viewNode == null)
                 {
                     return null;
@@ -222,23 +222,23 @@ namespace OctaneRenderPlugin
                     m_DefaultRenderTargetNode.DeleteThisAndAllChildNodes();
                     m_DefaultRenderTargetNode = null;
                 }
-                IntPtr materialNode = viewNode.m_OctaneApiNode;
+                IntPtr rendertargetApiNode = viewNode.m_OctaneApiNode;
 
                 // The node tree is loaded from XML, then its C# wrapper nodes are discarded and
                 // rebuilt from the resulting Octane API node. This keeps the Node hierarchy
                 // consistent with what Octane actually created.
-                if (materialNode != IntPtr.Zero)
+                if (rendertargetApiNode != IntPtr.Zero)
                 {
                     viewNode.DeleteThisAndAllChildNodes();
                     if(viewName == null)
                     {
-                        viewNode = Node.CreateNodesFromOctaneApiNodes(materialNode, "rendertarget");
+                        viewNode = Node.CreateNodesFromOctaneApiNodes(rendertargetApiNode, "rendertarget");
                         viewNode.m_PinName = "default rendertarget";
                         viewNode.m_ElementIndex = HostManager.GetProjectBrowserElement();
                     }
                     else
                     {
-                        viewNode = Node.CreateNodesFromOctaneApiNodes(materialNode, viewName);
+                        viewNode = Node.CreateNodesFromOctaneApiNodes(rendertargetApiNode, viewName);
                         viewNode.m_PinName = viewName;
                         viewNode.m_ElementIndex = viewId;
                     }
@@ -395,7 +395,6 @@ namespace OctaneRenderPlugin
             StoreGeometrygroupApiNode();
             Node oldRootNode = RenderManager.GetCurrentRenderTargetNode();
             Node node = m_TreeView.Nodes[0].Tag as Node;
-            IntPtr octaneNodeApi = node.m_OctaneApiNode;
             string pinName = node.m_PinName;
             // The default render target is stored under the pin name "default rendertarget".
             // Passing null makes LoadNodesFromViewFile load the default file and replace
@@ -403,11 +402,11 @@ namespace OctaneRenderPlugin
             if (pinName == "default rendertarget")
                 pinName = null;
             ElementIndex elementId = node.m_ElementIndex;
-            Node obj = LoadNodesFromViewFile(pinName, elementId);
+            Node loadedNode = LoadNodesFromViewFile(pinName, elementId);
             // A defaults file that fails to load leaves the current render target as it was.
-            if (obj == null)
+            if (loadedNode == null)
                 return;
-            RenderManager.SetCurrentRenderTarget(obj);
+            RenderManager.SetCurrentRenderTarget(loadedNode);
             
             RecreateTree();
             RestoreGeometrygroupApiNode();
@@ -441,7 +440,6 @@ namespace OctaneRenderPlugin
             if (openFileDialog.FileName != "")
             {
                 Node node = m_TreeView.Nodes[0].Tag as Node;
-                IntPtr octaneNodeApi = node.m_OctaneApiNode;
                 string pinName = node.m_PinName;
                 // This comparison ignores case, unlike MenuCommand_LoadFromDefault, which compares
                 // exactly.
@@ -450,12 +448,12 @@ namespace OctaneRenderPlugin
                 // A fresh ElementIndex holding only the view index is passed, so the loaded node
                 // does not share the index object of the node being replaced.
                 ElementIndex elementId = new ElementIndex(node.m_ElementIndex.m_ViewIndex);
-                Node obj = LoadNodesFromViewFile(pinName, elementId, openFileDialog.FileName);
+                Node loadedNode = LoadNodesFromViewFile(pinName, elementId, openFileDialog.FileName);
                 // A file that fails to load leaves the current render target as it was.
-                if (obj == null)
+                if (loadedNode == null)
                     return;
-                RenderManager.SetCurrentRenderTarget(obj);
-                obj.SetChangedFlag();
+                RenderManager.SetCurrentRenderTarget(loadedNode);
+                loadedNode.SetChangedFlag();
                 RecreateTree();
                 RestoreGeometrygroupApiNode();
                 RenderManager.DeleteOldRendertarget(oldRootNode);
