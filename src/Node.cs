@@ -304,13 +304,13 @@ namespace OctaneRenderPlugin
 
                 for (int index = 0; index < numPins; index++)
                 {
-                    string pinName2 = OctaneWrapper.GetPinName(octaneApiNode, index);
-                    System.IntPtr octaneApiNode2 = OctaneWrapper.GetPinNode(octaneApiNode, index);
+                    string childPinName = OctaneWrapper.GetPinName(octaneApiNode, index);
+                    System.IntPtr childOctaneApiNode = OctaneWrapper.GetPinNode(octaneApiNode, index);
 
                     // don't recurse down the mesh node of the rendertarget, because that is not deletable
-                    if (!(node.m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && pinName2 == "mesh"))
+                    if (!(node.m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && childPinName == "mesh"))
                     {
-                        CreateNodesFromOctaneApiNodes(octaneApiNode2, pinName2, node);
+                        CreateNodesFromOctaneApiNodes(childOctaneApiNode, childPinName, node);
                     }
                 }
             }
@@ -697,8 +697,7 @@ namespace OctaneRenderPlugin
         {
             if (m_TreeNode == null) return;
 
-            string text = "";
-            text = m_PinName;
+            string text = m_PinName;
             // modify the pin names for display in the treeView
             if (text.Length > 1)
             {
@@ -950,43 +949,43 @@ namespace OctaneRenderPlugin
                     if (OctaneWrapper.ApiNodeTypesStr[j, 1] == OctaneWrapper.ApiNodeTypesStr[(int)m_OctaneApiNodeType, 1])
                     {
                         // restrict the dropdown menu contents in certain contexts by over-riding what the API gives to what makes sense from an Octane point of view
-                        if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_INT2RESOLUTION && j != 12)
+                        if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_INT2RESOLUTION && j != (int)OctaneNodeType.NODETYPE_INT2RESOLUTION)
                         {
                             j++;
                             continue;
                         }
 
-                        if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_LISTINT && j != 57)
+                        if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_LISTINT && j != (int)OctaneNodeType.NODETYPE_LISTINT)
                         {
                             j++;
                             continue;
                         }
 
-                        if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_LISTINT && j == 57)
+                        if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_LISTINT && j == (int)OctaneNodeType.NODETYPE_LISTINT)
                         {
                             j++;
                             continue;
                         }
 
-                        if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && j != 56)
+                        if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && j != (int)OctaneNodeType.NODETYPE_RENDER_TARGET)
                         {
                             j++;
                             continue;
                         }
 
-                        if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_RENDER_TARGET && j == 56)
+                        if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_RENDER_TARGET && j == (int)OctaneNodeType.NODETYPE_RENDER_TARGET)
                         {
                             j++;
                             continue;
                         }
 
-                        if (m_PinInfo.mType == PinType.PINTYPE_FLOAT && m_PinInfo.mComponentCount < 2 && j == 7)
+                        if (m_PinInfo.mType == PinType.PINTYPE_FLOAT && m_PinInfo.mComponentCount < 2 && j == (int)OctaneNodeType.NODETYPE_FLOAT2)
                         {
                             j++;
                             continue;
                         }
 
-                        if (m_PinInfo.mComponentCount < 3 && j == 8)
+                        if (m_PinInfo.mComponentCount < 3 && j == (int)OctaneNodeType.NODETYPE_FLOAT3)
                         {
                             j++;
                             continue;
@@ -994,7 +993,7 @@ namespace OctaneRenderPlugin
 
                         if (m_PinInfo.mType == PinType.PINTYPE_INT && m_PinInfo.mComponentCount < 2)
                         {
-                            if (j == 10 || j == 12)
+                            if (j == (int)OctaneNodeType.NODETYPE_INT2 || j == (int)OctaneNodeType.NODETYPE_INT2RESOLUTION)
                             {
                                 j++;
                                 continue;
@@ -1917,22 +1916,22 @@ namespace OctaneRenderPlugin
                 // if the changed node type was an external one, try and copy across bits and pieces of data from the old node if appropriate
                 if (externalNodes.Contains((OctaneNodeType)newNodeType))
                 {
-                    int numPins = OctaneWrapper.GetPinCount(newOctaneApiNode);
-                    int numPins2 = OctaneWrapper.GetPinCount(oldNode.m_OctaneApiNode);
-                    for (int i = 0; i < numPins; i++)
+                    int newNumPins = OctaneWrapper.GetPinCount(newOctaneApiNode);
+                    int oldNumPins = OctaneWrapper.GetPinCount(oldNode.m_OctaneApiNode);
+                    for (int i = 0; i < newNumPins; i++)
                     {
-                        string pinName1 = OctaneWrapper.GetPinName(newOctaneApiNode, i);
-                        for (int j = 0; j < numPins2; j++)
+                        string newPinName = OctaneWrapper.GetPinName(newOctaneApiNode, i);
+                        for (int j = 0; j < oldNumPins; j++)
                         {
-                            string pinName2 = OctaneWrapper.GetPinName(oldNode.m_OctaneApiNode, j);
+                            string oldPinName = OctaneWrapper.GetPinName(oldNode.m_OctaneApiNode, j);
                             // For external types, each pin with the same name is copied from the
                             // old node, except "projection", which is never copied.
-                            if (pinName2 == pinName1 && pinName2 != "projection")
+                            if (oldPinName == newPinName && oldPinName != "projection")
                             {
-                                IntPtr node2 = OctaneWrapper.GetPinNode(oldNode.m_OctaneApiNode, j);
-                                if (node2 != System.IntPtr.Zero)
+                                IntPtr oldPinNode = OctaneWrapper.GetPinNode(oldNode.m_OctaneApiNode, j);
+                                if (oldPinNode != System.IntPtr.Zero)
                                 {
-                                    OctaneWrapper.CopyInternalNode(newOctaneApiNode, pinName2, oldNode.m_OctaneApiNode);
+                                    OctaneWrapper.CopyInternalNode(newOctaneApiNode, oldPinName, oldNode.m_OctaneApiNode);
                                 }
                             }
                         }
@@ -2183,7 +2182,7 @@ namespace OctaneRenderPlugin
                     m_NodeEditCtrl_CheckBox = new CheckBox();
                     m_NodeEditCtrl_CheckBox.AutoSize = true;
                     m_NodeEditCtrl_CheckBox.Location = new Point(90, 50);
-                    m_NodeEditCtrl_CheckBox.Checked = (m_NodeValueInt3.x == 0 ? false : true);
+                    m_NodeEditCtrl_CheckBox.Checked = m_NodeValueInt3.x != 0;
                     m_NodeEditCtrl_CheckBox.CheckedChanged += new EventHandler(BoolField_CheckedChanged);
                     groupBox.Controls.Add(m_NodeEditCtrl_CheckBox);
                     break;
@@ -2424,7 +2423,7 @@ namespace OctaneRenderPlugin
                 {
                     // The camera response type is created as type index 57, and the node switches
                     // to LISTINT so the value handling below follows it.
-                    octaneApiValue = 57; // listInt node - used for both response codes and rotationOrder
+                    octaneApiValue = (int)OctaneNodeType.NODETYPE_LISTINT; // listInt node - used for both response codes and rotationOrder
                     m_OctaneApiNodeType = OctaneNodeType.NODETYPE_LISTINT;
                 }
 
@@ -2645,8 +2644,7 @@ namespace OctaneRenderPlugin
             NodeSerializerArrayContainer nsArray = new NodeSerializerArrayContainer();
             nsArray.NodeSerializerList = new List<NodeSerializer>();
             CreateNodeSerializerArray(nsArray);
-            string p = fileName;
-            using (Stream streamWrite = File.Open(p, FileMode.Create))
+            using (Stream streamWrite = File.Open(fileName, FileMode.Create))
             {
                 XmlSerializer serial = new XmlSerializer(nsArray.GetType());
                 serial.Serialize(streamWrite, nsArray);
@@ -2692,7 +2690,7 @@ namespace OctaneRenderPlugin
                 }
                 else
                 {
-                    Node childNode = CreateNodeFromNodeSerializerArray(rootNode, ns);
+                    CreateNodeFromNodeSerializerArray(rootNode, ns);
                 }
             }
 
@@ -2792,7 +2790,7 @@ namespace OctaneRenderPlugin
                             else
                             {
                                 // Workaround for Octane 1.2 bug in resolution :
-                                if (parentNode.m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && nodeType == 12)
+                                if (parentNode.m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && nodeType == (int)OctaneNodeType.NODETYPE_INT2RESOLUTION)
                                 {
                                     // A saved resolution that cannot be connected is stored in
                                     // statics. CreateNodesFromOctaneApiNodes applies it to the
@@ -2962,11 +2960,9 @@ namespace OctaneRenderPlugin
         {
             try
             {
-                Node child = this;
-
-                while (child.m_FirstChild != null)
+                while (m_FirstChild != null)
                 {
-                    child.m_FirstChild.DeleteThisAndAllChildNodes();
+                    m_FirstChild.DeleteThisAndAllChildNodes();
                 }
 
                 // The node is unlinked from its sibling chain and the parent's first-child
@@ -3194,9 +3190,9 @@ namespace OctaneRenderPlugin
                             {
                                 if (nodeEntity.Get<string>("PinName") == "ISO")
                                 {
-                                    IList<float> v1;
-                                    v1 = nodeEntity.Get<IList<float>>("NodeValueFloat4", DisplayUnitType.DUT_DECIMAL_INCHES);
-                                    m_LastIso = v1[0];
+                                    IList<float> float4Values;
+                                    float4Values = nodeEntity.Get<IList<float>>("NodeValueFloat4", DisplayUnitType.DUT_DECIMAL_INCHES);
+                                    m_LastIso = float4Values[0];
                                     if (OctaneWrapper.GetOctaneVersion() >= 2150000)
                                     {
                                         //workaround this bug in Octane
@@ -3207,17 +3203,17 @@ namespace OctaneRenderPlugin
                                 }
                                 if (nodeEntity.Get<string>("PinName") == "fstop")
                                 {
-                                    IList<float> v1;
-                                    v1 = nodeEntity.Get<IList<float>>("NodeValueFloat4", DisplayUnitType.DUT_DECIMAL_INCHES);
-                                    m_LastFstop = v1[0];
+                                    IList<float> float4Values;
+                                    float4Values = nodeEntity.Get<IList<float>>("NodeValueFloat4", DisplayUnitType.DUT_DECIMAL_INCHES);
+                                    m_LastFstop = float4Values[0];
                                 }
                             }
                             // Workaround for Octane 1.2 bug in resolution :
                             if (parentNode.m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && nodeEntity.Get<string>("PinName") == "resolution")
                             {
-                                IList<int> v1 = nodeEntity.Get<IList<int>>("NodeValueInt3");
-                                m_LastResolutionX = v1[0];
-                                m_LastResolutionY = v1[1];
+                                IList<int> int3Values = nodeEntity.Get<IList<int>>("NodeValueInt3");
+                                m_LastResolutionX = int3Values[0];
+                                m_LastResolutionY = int3Values[1];
                             }
                         }
                         return null;
@@ -3245,27 +3241,27 @@ namespace OctaneRenderPlugin
                         // stored. FLOAT2, FLOAT3 and INT2 carry no value, as in CreateNodeSaveArray.
                         case OctaneNodeType.NODETYPE_FLOATTEXTURE:
                         case OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM:
-                            IList<float> v1;
-                            v1 = nodeEntity.Get<IList<float>>("NodeValueFloat4", DisplayUnitType.DUT_DECIMAL_INCHES);
-                            newNode.m_NodeValueFloat4.x = v1[0];
-                            newNode.m_NodeValueFloat4.y = v1[1];
-                            newNode.m_NodeValueFloat4.z = v1[2];
+                            IList<float> float4Values;
+                            float4Values = nodeEntity.Get<IList<float>>("NodeValueFloat4", DisplayUnitType.DUT_DECIMAL_INCHES);
+                            newNode.m_NodeValueFloat4.x = float4Values[0];
+                            newNode.m_NodeValueFloat4.y = float4Values[1];
+                            newNode.m_NodeValueFloat4.z = float4Values[2];
                             break;
                         case OctaneNodeType.NODETYPE_INT:
                         case OctaneNodeType.NODETYPE_BOOL:
                         case OctaneNodeType.NODETYPE_INT2RESOLUTION:
-                            IList<int> v2;
-                            v2 = nodeEntity.Get<IList<int>>("NodeValueInt3");
-                            newNode.m_NodeValueInt3.x = v2[0];
-                            newNode.m_NodeValueInt3.y = v2[1];
-                            newNode.m_NodeValueInt3.z = v2[2];
+                            IList<int> int3Values;
+                            int3Values = nodeEntity.Get<IList<int>>("NodeValueInt3");
+                            newNode.m_NodeValueInt3.x = int3Values[0];
+                            newNode.m_NodeValueInt3.y = int3Values[1];
+                            newNode.m_NodeValueInt3.z = int3Values[2];
                             break;
                         case OctaneNodeType.NODETYPE_LISTINT:
-                            IList<int> v3;
-                            v3 = nodeEntity.Get<IList<int>>("NodeValueInt3");
-                            newNode.m_NodeValueInt3.x = v3[0];
-                            newNode.m_NodeValueInt3.y = v3[1];
-                            newNode.m_NodeValueInt3.z = v3[2];
+                            IList<int> listIntValues;
+                            listIntValues = nodeEntity.Get<IList<int>>("NodeValueInt3");
+                            newNode.m_NodeValueInt3.x = listIntValues[0];
+                            newNode.m_NodeValueInt3.y = listIntValues[1];
+                            newNode.m_NodeValueInt3.z = listIntValues[2];
                             if (OctaneWrapper.GetOctaneVersion() >= 3000000 && newNode.m_PinName == "GI_mode")
                             {
                                 // On Octane 3.0 and later, saved GI_mode values 1 and 2 are
@@ -3579,7 +3575,7 @@ namespace OctaneRenderPlugin
                 // to the catch instead.
                 if (val == -999999) return;               // load the float value from the textBox - errors in the user input are not important at this point
 
-                const double UPPER = 10000;
+                const double UPPER = m_SliderMaxValue;
                 const double LOWER = 0;
 
                 double min = 0;
@@ -3607,12 +3603,12 @@ namespace OctaneRenderPlugin
                         }
                         else
                         {
-                            min = Math.Log((double)m_PinInfo.mMinValue);
+                            min = Math.Log(m_PinInfo.mMinValue);
                         }
 
-                        max = Math.Log((double)m_PinInfo.mMaxValue);
+                        max = Math.Log(m_PinInfo.mMaxValue);
                         a = (max - min) / (UPPER - LOWER);
-                        sliderVal = (long)(((Math.Log((double)val) - min) / a) + LOWER);
+                        sliderVal = (long)(((Math.Log(val) - min) / a) + LOWER);
                     }
                 }
                 else
@@ -3682,15 +3678,15 @@ namespace OctaneRenderPlugin
                             }
                             else
                             {
-                                min = Math.Log((double)m_PinInfo.mMinValue);
+                                min = Math.Log(m_PinInfo.mMinValue);
                             }
-                            max = Math.Log((double)m_PinInfo.mMaxValue);
+                            max = Math.Log(m_PinInfo.mMaxValue);
                             a = (max - min) / (UPPER - LOWER);
                             // This inverts SetSliderValue's log map: value = exp(min + a *
                             // position). A minimum of 0 uses log(1e-6) here, the same floor used
                             // there, so moving the slider and typing a value land on the same
                             // scale.
-                            val = Math.Exp((double)(min + (a * (val - LOWER))));
+                            val = Math.Exp(min + (a * (val - LOWER)));
                         }
                         else
                         {
@@ -3715,11 +3711,11 @@ namespace OctaneRenderPlugin
                             }
                             else
                             {
-                                min = Math.Log((double)m_PinInfo.mMinValue);
+                                min = Math.Log(m_PinInfo.mMinValue);
                             }
-                            max = Math.Log((double)m_PinInfo.mMaxValue);
+                            max = Math.Log(m_PinInfo.mMaxValue);
                             a = (max - min) / (UPPER - LOWER);
-                            val = Math.Exp((double)(min + (a * (val - LOWER))));
+                            val = Math.Exp(min + (a * (val - LOWER)));
                         }
                         else
                         {
