@@ -161,7 +161,7 @@ namespace OctaneRenderPlugin
           // unresolved materials.
           if (id.IntegerValue == -1)
           {
-            IntPtr diffuse = OctaneWrapper.CreateNode(17);                                 // Diffuse material
+            IntPtr diffuse = OctaneWrapper.CreateNode((int)NodeType.NT_DIFFUSE_MAT);      // Diffuse material
             IntPtr pinNode = OctaneWrapper.GetPinNodeByName(diffuse, "smooth");
             OctaneWrapper.SetInt3Param(pinNode, 0, new Int3(0, 0, 0));
             pinNode = OctaneWrapper.GetPinNodeByName(diffuse, "diffuse");
@@ -187,7 +187,7 @@ namespace OctaneRenderPlugin
         #region Connect instances / transformations
         if (m_Transforms.Count > 0)
         {
-          IntPtr transformNode = OctaneWrapper.CreateNode(5);                                // Transform node
+          IntPtr scatterNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_GEOMETRY_SCATTER);  // Scatter node
 
           uint elements;
           // Each transform becomes 12 floats: a 3x4 row-major matrix with Y and Z swapped to match
@@ -196,25 +196,24 @@ namespace OctaneRenderPlugin
           int i = 0;
           foreach (Transform aTransform in m_Transforms)
           {
-            XYZ p = aTransform.Origin;
-            PointInt pi = new PointInt(p);
+            PointInt origin = new PointInt(aTransform.Origin);
             ApiVector v;
-            v = HostManager.ConvertAxis(pi.X, pi.Y, pi.Z);
+            v = HostManager.ConvertAxis(origin.X, origin.Y, origin.Z);
 
             par[i * 12] = (float)aTransform.BasisX.X;
             par[i * 12 + 1] = (float)aTransform.BasisZ.X;
             par[i * 12 + 2] = (float)aTransform.BasisY.X;
-            par[i * 12 + 3] = (float)v.x;
+            par[i * 12 + 3] = v.x;
 
             par[i * 12 + 4] = (float)aTransform.BasisX.Z;
             par[i * 12 + 5] = (float)aTransform.BasisZ.Z;
             par[i * 12 + 6] = (float)aTransform.BasisY.Z;
-            par[i * 12 + 7] = (float)v.y;
+            par[i * 12 + 7] = v.y;
 
             par[i * 12 + 8] = (float)aTransform.BasisX.Y;
             par[i * 12 + 9] = (float)aTransform.BasisZ.Y;
             par[i * 12 + 10] = (float)aTransform.BasisY.Y;
-            par[i * 12 + 11] = (float)v.z;
+            par[i * 12 + 11] = v.z;
             ++i;
           }
 
@@ -222,10 +221,10 @@ namespace OctaneRenderPlugin
 
           // With instances, the mesh is wired through one transform node holding all matrices.
           // Without any, the mesh is connected directly.
-          OctaneWrapper.SetPinNodeByPinNumber(transformNode, 0, m_ObjectMesh);
-          OctaneWrapper.SetFloatArrayParam(transformNode, (uint)0,
+          OctaneWrapper.SetPinNodeByPinNumber(scatterNode, 0, m_ObjectMesh);
+          OctaneWrapper.SetFloatArrayParam(scatterNode, 0,
               ref par[0], elements);
-          OctaneWrapper.SetPinNodeByPinNumber(geometryGroupApiNode, pinNum, transformNode);
+          OctaneWrapper.SetPinNodeByPinNumber(geometryGroupApiNode, pinNum, scatterNode);
           return;
         }
 

@@ -14,7 +14,7 @@ namespace OctaneRenderPlugin
     public class MaterialManager
     {
         public const string materialsFolder = "\\OctaneRender for Revit\\Materials";
-        // UV coordinates are in units of this many millimetres (OctaneMeshLoader's BCM).
+        // UV coordinates are in units of this many millimetres, the same unit OctaneMeshLoader uses.
         const float uvUnitMillimetres = 120.481926f;
 
         static Dictionary<ElementId, Node> m_Materials = new Dictionary<ElementId, Node>();

@@ -354,23 +354,23 @@ namespace OctaneRenderPlugin {
                                 // Only element-id material parameters in this one group are used,
                                 // and the first such parameter ends the search whether or not it
                                 // gives a material.
-                                if ((param.StorageType == StorageType.ElementId) && ((Int32)paramDefn.ParameterGroup == -5000105) && (paramDefn.ParameterType == ParameterType.Material)) {
-                                    Material noGeom = null;
+                                if ((param.StorageType == StorageType.ElementId) && (paramDefn.ParameterGroup == BuiltInParameterGroup.PG_MATERIALS) && (paramDefn.ParameterType == ParameterType.Material)) {
+                                    Material material = null;
                                     ElementId id = param.AsElementId();
                                     // A parameter set to -1 means the category's material is taken
                                     // instead.
                                     if (-1 == id.IntegerValue) {
                                         if (famInst.Category == null) break;
 
-                                        noGeom = famInst.Category.Material;
-                                        if (noGeom == null) break;
-                                        lastMaterialId = noGeom.Id;
+                                        material = famInst.Category.Material;
+                                        if (material == null) break;
+                                        lastMaterialId = material.Id;
                                     }
                                     else {
-                                        noGeom = HostManager.GetElement(id) as Material;
-                                        if (noGeom == null)
+                                        material = HostManager.GetElement(id) as Material;
+                                        if (material == null)
                                             break;
-                                        lastMaterialId = noGeom.Id;
+                                        lastMaterialId = material.Id;
                                     }
                                     break;
                                 }
@@ -378,21 +378,21 @@ namespace OctaneRenderPlugin {
                             if ((lastMaterialId == null) && (famInst.Symbol != null)) {
                                 foreach (Parameter param in famInst.Symbol.Parameters) {
                                     Definition paramDefn = param.Definition;
-                                    if ((param.StorageType == StorageType.ElementId) && ((Int32)paramDefn.ParameterGroup == -5000105) && (paramDefn.ParameterType == ParameterType.Material)) {
-                                        Material noGeom = null;
+                                    if ((param.StorageType == StorageType.ElementId) && (paramDefn.ParameterGroup == BuiltInParameterGroup.PG_MATERIALS) && (paramDefn.ParameterType == ParameterType.Material)) {
+                                        Material material = null;
                                         ElementId id = param.AsElementId();
                                         if (-1 == id.IntegerValue) {
                                             if (famInst.Category == null) break;
 
-                                            noGeom = famInst.Category.Material;
-                                            if (noGeom == null) break;
-                                            lastMaterialId = noGeom.Id;
+                                            material = famInst.Category.Material;
+                                            if (material == null) break;
+                                            lastMaterialId = material.Id;
                                         }
                                         else {
-                                            noGeom = HostManager.GetElement(id) as Material;
-                                            if (noGeom == null)
+                                            material = HostManager.GetElement(id) as Material;
+                                            if (material == null)
                                                 break;
-                                            lastMaterialId = noGeom.Id;
+                                            lastMaterialId = material.Id;
                                         }
                                         break;
                                     }
@@ -493,8 +493,7 @@ namespace OctaneRenderPlugin {
                     // is removed from the lookup, so entry k lands at the slot that vIndex k +
                     // offset named above.
                     foreach (PointInt p in vertexLookup.Keys) {
-                        PointInt vt = p;
-                        m_CurrentGeometryHolder.m_Vertices[(m_CurrentGeometryHolder.m_VerticesIndex++)] = HostManager.ConvertAxis(vt.X, vt.Y, vt.Z);
+                        m_CurrentGeometryHolder.m_Vertices[(m_CurrentGeometryHolder.m_VerticesIndex++)] = HostManager.ConvertAxis(p.X, p.Y, p.Z);
                     }
                 }
             }
@@ -542,21 +541,21 @@ namespace OctaneRenderPlugin {
                             if (famInst != null) {
                                 foreach (Parameter param in famInst.Parameters) {
                                     Definition paramDefn = param.Definition;
-                                    if ((param.StorageType == StorageType.ElementId) && ((Int32)paramDefn.ParameterGroup == -5000105) && (paramDefn.ParameterType == ParameterType.Material)) {
-                                        Material noGeom = null;
+                                    if ((param.StorageType == StorageType.ElementId) && (paramDefn.ParameterGroup == BuiltInParameterGroup.PG_MATERIALS) && (paramDefn.ParameterType == ParameterType.Material)) {
+                                        Material material = null;
                                         ElementId id = param.AsElementId();
                                         if (-1 == id.IntegerValue) {
                                             if (famInst.Category == null) break;
 
-                                            noGeom = famInst.Category.Material;
-                                            if (noGeom == null) break;
-                                            lastMaterialId = noGeom.Id;
+                                            material = famInst.Category.Material;
+                                            if (material == null) break;
+                                            lastMaterialId = material.Id;
                                         }
                                         else {
-                                            noGeom = HostManager.GetElement(id) as Material;
-                                            if (noGeom == null)
+                                            material = HostManager.GetElement(id) as Material;
+                                            if (material == null)
                                                 break;
-                                            lastMaterialId = noGeom.Id;
+                                            lastMaterialId = material.Id;
                                         }
                                         break;
                                     }
@@ -585,7 +584,7 @@ namespace OctaneRenderPlugin {
                 if (!m_IdentifyMaterialsOnly) {
                     if (!UiManager.GetConfiguration().m_ConfigurationData.FbxLoad) {
 
-                        float BCM = 120.481926f;
+                        float uvUnitMillimetres = 120.481926f;
                         float uvEdge = 8.0f;
                         XYZ radius = null;
                         double semiAngle = 0.0;
@@ -646,9 +645,9 @@ namespace OctaneRenderPlugin {
                                     if (planarFace != null) {
                                         if (faceProject != null) {
                                             // Face UV parameters in feet are converted to
-                                            // millimetres and divided by BCM, so 1 ft (304.8 mm)
+                                            // millimetres and divided by uvUnitMillimetres, so 1 ft (304.8 mm)
                                             // gives about 2.53.
-                                            m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / BCM, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / BCM, 0.0f);
+                                            m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / uvUnitMillimetres, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / uvUnitMillimetres, 0.0f);
                                             m_NumPlanarFaceUvs++;
                                         }
                                         else {
@@ -658,7 +657,7 @@ namespace OctaneRenderPlugin {
                                     else {
                                         if (cylFace != null) {
                                             if (faceProject != null) {
-                                                m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U * uvEdgeTile) / BCM, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / BCM, 0.0f);
+                                                m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U * uvEdgeTile) / uvUnitMillimetres, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / uvUnitMillimetres, 0.0f);
                                                 m_NumCylindricalFaceUvs++;
                                             }
                                             else {
@@ -671,7 +670,7 @@ namespace OctaneRenderPlugin {
                                                     // V is divided by the cosine of the half angle, so a
                                                     // half angle of 60 degrees doubles V before the
                                                     // millimetre conversion.
-                                                    m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U * uvEdgeTile) / BCM, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V / Math.Cos(semiAngle)) / BCM, 0.0f);
+                                                    m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U * uvEdgeTile) / uvUnitMillimetres, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V / Math.Cos(semiAngle)) / uvUnitMillimetres, 0.0f);
                                                     m_NumConicalFaceUvs++;
                                                 }
                                                 else {
@@ -681,7 +680,7 @@ namespace OctaneRenderPlugin {
                                             else {
                                                 if (revolveFace != null) {
                                                     if (faceProject != null) {
-                                                        m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / BCM, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / BCM, 0.0f);
+                                                        m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / uvUnitMillimetres, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / uvUnitMillimetres, 0.0f);
                                                         m_NumRevolvedFaceUvs++;
                                                     }
                                                     else {
@@ -691,7 +690,7 @@ namespace OctaneRenderPlugin {
                                                 else {
                                                     if (hermiteFace != null) {
                                                         if (faceProject != null) {
-                                                            m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / BCM, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / BCM, 0.0f);
+                                                            m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / uvUnitMillimetres, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / uvUnitMillimetres, 0.0f);
                                                             m_NumHermiteFaceUvs++;
                                                         }
                                                         else {
@@ -701,7 +700,7 @@ namespace OctaneRenderPlugin {
                                                     else {
                                                         if (ruledFace != null) {
                                                             if (faceProject != null) {
-                                                                m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / BCM, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / BCM, 0.0f);
+                                                                m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / uvUnitMillimetres, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / uvUnitMillimetres, 0.0f);
                                                                 m_NumRuledFaceUvs++;
                                                             }
                                                             else {
@@ -710,7 +709,7 @@ namespace OctaneRenderPlugin {
                                                         }
                                                         else {
                                                             if (faceProject != null) {
-                                                                m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / BCM, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / BCM, 0.0f);
+                                                                m_CurrentGeometryHolder.m_Uvws[vIndex] = new ApiVector(HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.U) / uvUnitMillimetres, HostManager.ConvertFeetToMillimetres(faceProject.UVPoint.V) / uvUnitMillimetres, 0.0f);
                                                                 m_NumFaceUvs++;
                                                             }
                                                             else {
@@ -745,8 +744,7 @@ namespace OctaneRenderPlugin {
                         // Face vertices are appended in lookup-index order so they line up with
                         // the global indices written into the polygon arrays above.
                         foreach (PointInt p in vertexLookup.Keys) {
-                            PointInt vt = p;
-                            m_CurrentGeometryHolder.m_Vertices[(m_CurrentGeometryHolder.m_VerticesIndex++)] = HostManager.ConvertAxis(vt.X, vt.Y, vt.Z);
+                            m_CurrentGeometryHolder.m_Vertices[(m_CurrentGeometryHolder.m_VerticesIndex++)] = HostManager.ConvertAxis(p.X, p.Y, p.Z);
                         }
                     }
                 }
