@@ -133,14 +133,14 @@ namespace OctaneRenderPlugin
         int currentPolygonIndex = m_PolygonIndex;
 
         #region Vertices
-        foreach (XYZ a in node.GetPoints())
+        foreach (XYZ point in node.GetPoints())
         {
-          XYZ b = currTransformation.OfPoint(a);
+          XYZ transformedPoint = currTransformation.OfPoint(point);
 
           m_Vertices[m_VertexIndex] = HostManager.ConvertAxis(
-            HostManager.ConvertFeetToMillimetres(b.X),
-            HostManager.ConvertFeetToMillimetres(b.Y),
-            HostManager.ConvertFeetToMillimetres(b.Z));
+            HostManager.ConvertFeetToMillimetres(transformedPoint.X),
+            HostManager.ConvertFeetToMillimetres(transformedPoint.Y),
+            HostManager.ConvertFeetToMillimetres(transformedPoint.Z));
 
           m_VertexIndex++;
 
@@ -158,17 +158,17 @@ namespace OctaneRenderPlugin
         #endregion
 
         #region Normals
-        foreach (XYZ a in node.GetNormals())
+        foreach (XYZ normal in node.GetNormals())
         {
           // Normals turn with the instance as the points do. They go through the same
           // feet-to-millimetre and axis conversion as positions, which scales them, so they are
           // not unit length afterwards.
-          XYZ b = currTransformation.OfVector(a);
+          XYZ transformedNormal = currTransformation.OfVector(normal);
 
           m_Normals[m_NormalIndex] = HostManager.ConvertAxis(
-            HostManager.ConvertFeetToMillimetres(b.X),
-            HostManager.ConvertFeetToMillimetres(b.Y),
-            HostManager.ConvertFeetToMillimetres(b.Z));
+            HostManager.ConvertFeetToMillimetres(transformedNormal.X),
+            HostManager.ConvertFeetToMillimetres(transformedNormal.Y),
+            HostManager.ConvertFeetToMillimetres(transformedNormal.Z));
 
           m_NormalIndex++;
 
@@ -184,11 +184,11 @@ namespace OctaneRenderPlugin
         #endregion
 
         #region UV Coordinates
-        foreach (UV a in node.GetUVs())
+        foreach (UV uv in node.GetUVs())
         {
           ApiVector v;
-          v.x = (float)a.U * m_TextureScaleAdjustment;
-          v.y = (float)a.V * m_TextureScaleAdjustment;
+          v.x = (float)uv.U * m_TextureScaleAdjustment;
+          v.y = (float)uv.V * m_TextureScaleAdjustment;
           v.z = 0;
 
           m_Uvws[m_UvIndex] = v;
@@ -292,7 +292,7 @@ namespace OctaneRenderPlugin
 
             for (int i = 0; i < propertyCount; i++)
             {
-              Autodesk.Revit.Utility.AssetProperty prop = ((Autodesk.Revit.Utility.AssetProperties)asset)[i];
+              Autodesk.Revit.Utility.AssetProperty prop = asset[i];
             }
           }
         }
@@ -373,7 +373,7 @@ namespace OctaneRenderPlugin
     {
       // A cancel request from the render manager is latched into m_AbortLoad, which is also set on
       // size and data errors.
-      if (RenderManager.m_CancelLoad == true)
+      if (RenderManager.m_CancelLoad)
       {
         m_AbortLoad = true;
       }
@@ -396,7 +396,7 @@ namespace OctaneRenderPlugin
       {
         // Elements registered as proxies still get walked, but their geometry is skipped in
         // OnPolymesh.
-        if (ProxyManager.m_Proxys.ContainsKey(elementId) == true)
+        if (ProxyManager.m_Proxys.ContainsKey(elementId))
         {
           m_IgnoreElement = true;
         }
