@@ -68,7 +68,7 @@ namespace OctaneRenderPlugin
                     IntPtr offsetApiNode = OctaneWrapper.CreateNode((int)OctaneConstants.NodeType.NT_TRANSFORM_VALUE);
 
                     // Then we apply the host rotation
-                    IntPtr scaleApiNode = OctaneWrapper.CreateNode((int)OctaneConstants.NodeType.NT_TRANSFORM_VALUE);
+                    IntPtr rotateApiNode = OctaneWrapper.CreateNode((int)OctaneConstants.NodeType.NT_TRANSFORM_VALUE);
 
                     // Finally we move it
                     IntPtr moveApiNode = OctaneWrapper.CreateNode((int)OctaneConstants.NodeType.NT_TRANSFORM_VALUE);
@@ -85,8 +85,8 @@ namespace OctaneRenderPlugin
                     OctaneWrapper.SetPinNodeByPinName(transformApiNode, "transform", offsetApiNode);
                     OctaneWrapper.SetPinNodeByPinName(transformApiNode, "geometry", proxyInfo.m_MeshApiNode);
 
-                    OctaneWrapper.SetPinNodeByPinName(scaleApiNode, "rotation", proxyInfo.m_HostRotationApiNode);
-                    OctaneWrapper.SetPinNodeByPinName(rotationApiNode, "transform", scaleApiNode);
+                    OctaneWrapper.SetPinNodeByPinName(rotateApiNode, "rotation", proxyInfo.m_HostRotationApiNode);
+                    OctaneWrapper.SetPinNodeByPinName(rotationApiNode, "transform", rotateApiNode);
                     OctaneWrapper.SetPinNodeByPinName(rotationApiNode, "geometry", transformApiNode);
 
                     OctaneWrapper.SetPinNodeByPinName(moveApiNode, "translation", proxyInfo.m_TranslationApiNode);
@@ -340,10 +340,10 @@ namespace OctaneRenderPlugin
 
                         // This is an int-keyed map of item entities. The save writes keys 0..n-1
                         // in enumeration order.
-                        FieldBuilder fieldBuilder3 = proxyDictionarySchemaBuilder.AddMapField("OctaneProxyItems", typeof(int), typeof(Entity));
+                        FieldBuilder fieldBuilder = proxyDictionarySchemaBuilder.AddMapField("OctaneProxyItems", typeof(int), typeof(Entity));
                         // This must match the item schema GUID above, or the map cannot hold proxy
                         // item entities.
-                        fieldBuilder3.SetSubSchemaGUID(new Guid("A5A1FFF5-7A3A-42CF-8769-0796B05685EA"));
+                        fieldBuilder.SetSubSchemaGUID(new Guid("A5A1FFF5-7A3A-42CF-8769-0796B05685EA"));
 
                         m_ProxyDictionarySchema = proxyDictionarySchemaBuilder.Finish();
                     }
@@ -374,9 +374,9 @@ namespace OctaneRenderPlugin
                     proxyMaterialDictionarySchemaBuilder.SetWriteAccessLevel(AccessLevel.Public);
                     proxyMaterialDictionarySchemaBuilder.SetSchemaName("OctaneProxyMaterialDictionary");
 
-                    FieldBuilder fieldBuilder3 = proxyMaterialDictionarySchemaBuilder.AddMapField("OctaneProxyMaterialItems", typeof(int), typeof(Entity));
+                    FieldBuilder fieldBuilder = proxyMaterialDictionarySchemaBuilder.AddMapField("OctaneProxyMaterialItems", typeof(int), typeof(Entity));
                     // This must match the material items schema GUID above.
-                    fieldBuilder3.SetSubSchemaGUID(new Guid("642509F2-E750-47AF-AD6A-5112391CED49"));
+                    fieldBuilder.SetSubSchemaGUID(new Guid("642509F2-E750-47AF-AD6A-5112391CED49"));
 
                     m_ProxyMaterialDictionarySchema = proxyMaterialDictionarySchemaBuilder.Finish();
                 }
@@ -422,38 +422,38 @@ namespace OctaneRenderPlugin
             foreach (Entity proxyMaterialItemEntity in proxyMaterialItems.Values)
             {
                 IDictionary<int, Entity> octaneNodeItems = proxyMaterialItemEntity.Get<IDictionary<int, Entity>>("OctaneNodes");
-                Node nodeLoadedFromXml = null;
+                Node loadedMaterialNode = null;
                 // The first entity creates the root node and the later ones attach under it, so
                 // the map order has to put the root first.
                 foreach (Entity nodeEntity in octaneNodeItems.Values)
                 {
-                    if (nodeLoadedFromXml == null)
+                    if (loadedMaterialNode == null)
                     {
-                        nodeLoadedFromXml = Node.CreateNodeFromNodeSaveArray(null, nodeEntity);
+                        loadedMaterialNode = Node.CreateNodeFromNodeSaveArray(null, nodeEntity);
                     }
                     else
                     {
-                        Node.CreateNodeFromNodeSaveArray(nodeLoadedFromXml, nodeEntity);
+                        Node.CreateNodeFromNodeSaveArray(loadedMaterialNode, nodeEntity);
                     }
                 }
-                if (nodeLoadedFromXml != null)
+                if (loadedMaterialNode != null)
                 {
                     // recreate the octane api node
-                    IntPtr octaneApiNode = nodeLoadedFromXml.m_OctaneApiNode;
-                    String materialName = nodeLoadedFromXml.m_PinName;
+                    IntPtr octaneApiNode = loadedMaterialNode.m_OctaneApiNode;
+                    String materialName = loadedMaterialNode.m_PinName;
                     // When a renderer node came back with the data, the tree is rebuilt from it
                     // and the material name is restored as the pin name.
                     if (octaneApiNode != IntPtr.Zero)
                     {
-                        nodeLoadedFromXml.DeleteThisAndAllChildNodes();
+                        loadedMaterialNode.DeleteThisAndAllChildNodes();
 
-                        nodeLoadedFromXml = Node.CreateNodesFromOctaneApiNodes(octaneApiNode, materialName, null);
-                        nodeLoadedFromXml.m_PinName = materialName;
+                        loadedMaterialNode = Node.CreateNodesFromOctaneApiNodes(octaneApiNode, materialName, null);
+                        loadedMaterialNode.m_PinName = materialName;
                     }
-                    nodeLoadedFromXml.m_IsProxyMaterial = true;
+                    loadedMaterialNode.m_IsProxyMaterial = true;
 
                     // A duplicate material name throws here.
-                    m_ProxyMaterials.Add(materialName, nodeLoadedFromXml);
+                    m_ProxyMaterials.Add(materialName, loadedMaterialNode);
                 }
                 else
                 {
@@ -676,11 +676,11 @@ namespace OctaneRenderPlugin
                     return null;
                 }
 
-                String exportPath = "";
+                String materialFilePath = "";
                 if (fileName != null)
                 {
                     // The caller wants to load from a specific file
-                    exportPath = fileName;
+                    materialFilePath = fileName;
                 }
                 else
                 {
@@ -693,9 +693,9 @@ namespace OctaneRenderPlugin
                     defaultsPath += "\\OctaneRender for Revit\\Defaults";
 
                     // Just assume that the material file exists in the defaults directory
-                    exportPath = Node.CleanseFileName( materialName );
-                    exportPath = defaultsPath + "\\" + exportPath;
-                    exportPath += ".xml";
+                    materialFilePath = Node.CleanseFileName( materialName );
+                    materialFilePath = defaultsPath + "\\" + materialFilePath;
+                    materialFilePath += ".xml";
                 }
 
                 // Here we replace (in the proxy material tree) the MaterialName node with all of its children, and replace it
@@ -709,7 +709,7 @@ namespace OctaneRenderPlugin
                 }
                               
 
-                Node nodeLoadedFromXml = Node.LoadNodeTreeFromXmlFile(exportPath);
+                Node nodeLoadedFromXml = Node.LoadNodeTreeFromXmlFile(materialFilePath);
                 if (nodeLoadedFromXml == null)
                 {
                     return null;
@@ -758,18 +758,18 @@ namespace OctaneRenderPlugin
             {
                 
                 String objMeshName = proxyInfo.GetObjMeshName();
-                foreach (Node node1 in m_ProxyMaterials.Values)
+                foreach (Node node in m_ProxyMaterials.Values)
                 {
                     // A material counts as used if its pin name starts with a proxy's mesh name
                     // and is longer than it. For example, "Tree_Leaves" is kept while any proxy
                     // uses mesh "Tree".
-                    if (node1.m_PinName.Length > objMeshName.Length)
+                    if (node.m_PinName.Length > objMeshName.Length)
                     {
-                        String checkName = node1.m_PinName.Substring(0, objMeshName.Length);
+                        String checkName = node.m_PinName.Substring(0, objMeshName.Length);
                         if (checkName == objMeshName)
                         {
                             // This is a flag, not a count. Any number of users leaves it at 1.
-                            node1.m_NodeReferenceNumber = 1;
+                            node.m_NodeReferenceNumber = 1;
                         }
                     }
                 }
@@ -777,13 +777,13 @@ namespace OctaneRenderPlugin
 
             // final sweep, remove any with zero's
             List<String> deleteList = new List<string>();
-            foreach (Node node1 in m_ProxyMaterials.Values)
+            foreach (Node node in m_ProxyMaterials.Values)
             {
-                if (node1.m_NodeReferenceNumber == 0)
+                if (node.m_NodeReferenceNumber == 0)
                 {
                     // The pin name is used as the key to remove, so it has to equal the dictionary
                     // key for the entry to go.
-                    deleteList.Add(node1.m_PinName);
+                    deleteList.Add(node.m_PinName);
                 }
             }
             // Removal waits until the scan is done, because changing a Dictionary while
